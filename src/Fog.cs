@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component kept as a marker script.
+/// </summary>
+public class Fog : MonoBehaviour
+{
+}
