@@ -53,6 +53,7 @@ public class GameStartFunction : MonoBehaviour
 
     public void ClickExit()
     {
+        Application.Quit();
     }
 
     public void ClickConfirm()

@@ -40,6 +40,21 @@ public class PlayerSkills : MonoBehaviour
     public static int phySkill3Count;
     public static float shadowCutCoe;
 
+    public void ClickSkill1()
+    {
+        UseSkill1();
+    }
+
+    public void ClickSkill2()
+    {
+        UseSkill2();
+    }
+
+    public void ClickSkill3()
+    {
+        UseSkill3();
+    }
+
     //物理技能
     public static void UseSkill1()
     {

@@ -76,6 +76,7 @@ public class RoomPanelController : MonoBehaviour
             {
                 Debug.Log("连接中的正向房");
                 BattleHandler.playerCurrentRoom = clickedRoom;
+                clickedRoom.SetHasCompleted(true);
                 Debug.Log("当前所处的房间类型: " + clickedRoom.GetRoomType());
 
                 //根据房间地图类型，调出面板
@@ -109,6 +110,7 @@ public class RoomPanelController : MonoBehaviour
             {
                 Debug.Log("连接中的逆向房");
                 BattleHandler.playerCurrentRoom = clickedRoom;
+                clickedRoom.SetHasCompleted(true);
                 Debug.Log("当前所处的房间类型: " + clickedRoom.GetRoomType());
 
                 //根据房间地图类型，调出面板

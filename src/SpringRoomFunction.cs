@@ -32,6 +32,7 @@ public class SpringRoomFunction : MonoBehaviour
 
     public static void SpringRoomInitialize()
     {
+        SpringRoomRefresh();
         for (int i = 0; i < scriptTexts.transform.childCount; i++)
         {
             Destroy(scriptTexts.transform.GetChild(i).gameObject);

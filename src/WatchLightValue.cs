@@ -35,6 +35,7 @@ public class WatchLightValue : MonoBehaviour {
     {
         slider.value = PlayerInfoHandler.currLightValue;
         lightValueText.text = PlayerInfoHandler.currLightValue.ToString();
+        CalculateLightLevel();
     }
 
 

@@ -31,10 +31,11 @@ public class WatchShadowValue : MonoBehaviour
         {
             s.maxValue = MonsterHandler.currentMonster.maxShadowValue;
             s.value = MonsterHandler.currShadowValue;
+            CalculateShadowLevel();
         }
     }
     /// <summary>
-    /// Call this whenever currShadowValue changes. The level's stats are reapplied only when the
+    /// Update calls this each frame while a monster is set. The level's stats are reapplied only when the
     /// level actually differs from lastShadowLevel.
     /// </summary>
     public static void CalculateShadowLevel()
