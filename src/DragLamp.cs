@@ -190,7 +190,7 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
             float LVToBack = PlayerInfoHandler.defLVConsume * (1 - PlayerInfoHandler.playerBM.GetBuffSum(BuffManager.BuffType.lightValueConsume) + PlayerInfoHandler.playerBM.GetDebuffSum(BuffManager.DebuffType.lightValueConsume));
             // Refund = overflow / healVal * cost, rounded to 2 places; e.g. HP 95/100, heal 10,
             // cost 9: 5/10 * 9 = 4.5.
-            float value = float.Parse(((PlayerInfoHandler.currPlayerHp + healVal - PlayerInfoHandler.GetPlayerHp()) / healVal * LVToBack).ToString("F2"));
+            float value = float.Parse(((float)(PlayerInfoHandler.currPlayerHp + healVal - PlayerInfoHandler.GetPlayerHp()) / healVal * LVToBack).ToString("F2"));
             healVal = (int)(PlayerInfoHandler.GetPlayerHp() - PlayerInfoHandler.currPlayerHp);
             // The refund is added and capped at the current maximum before the full cost is taken,
             // so the net spend is cost minus refund.
