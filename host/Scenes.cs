@@ -209,9 +209,9 @@ public static class Scenes
 
         GameObject nextRound = Make("NextRound", battle, typeof(Button), typeof(NextRound));
         nextRound.GetComponent<Button>().onClick.AddPersistentListener(nextRound.GetComponent<NextRound>(), "GoToNextRound");
-        Make("Lamp", battle, typeof(Image), typeof(DragLamp), typeof(Animator)).GetComponent<Image>().sprite = Art("Lamp");
-        Make("Player", battle, typeof(Image), typeof(Collider2D)).GetComponent<Image>().sprite = Art("Hero");
-        Make("Monster", battle, typeof(Image), typeof(Collider2D)).GetComponent<Image>().sprite = Art("Monster");
+        Make("Lamp", battle, typeof(DragLamp), typeof(Animator));
+        Make("Player", battle, typeof(Collider2D));
+        Make("Monster", battle, typeof(Collider2D));
 
         GameObject playerInfo = Make("PlayerInfoPanel", battle, typeof(PlayerInfoPanel));
         var playerPanel = playerInfo.GetComponent<PlayerInfoPanel>();

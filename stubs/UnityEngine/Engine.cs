@@ -82,7 +82,12 @@ namespace UnityEngine
             }
             foreach (var coroutine in coroutines.ToList())
             {
-                if (!IsLive(coroutine.owner) || !Guard(() => { if (!coroutine.routine.MoveNext()) coroutines.Remove(coroutine); }))
+                bool running = false;
+                if (!coroutine.owner.destroyed && coroutine.owner.gameObject.activeInHierarchy)
+                {
+                    Guard(() => running = coroutine.routine.MoveNext());
+                }
+                if (!running)
                 {
                     coroutines.Remove(coroutine);
                 }
@@ -214,9 +219,11 @@ namespace UnityEngine
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (Guard(() => { if (routine.MoveNext()) coroutines.Add((owner, routine)); }) == false)
+            bool running = false;
+            Guard(() => running = routine.MoveNext());
+            if (running)
             {
-                coroutines.Remove((owner, routine));
+                coroutines.Add((owner, routine));
             }
         }
 
@@ -264,7 +271,6 @@ namespace UnityEngine
                     }
                 }
                 overlaps.RemoveAll(o => o.self.destroyed || o.other.destroyed);
-                coroutines.RemoveAll(c => c.owner.destroyed);
                 building = true;
                 Scenes[index]();
                 building = false;
