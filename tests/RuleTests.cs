@@ -285,6 +285,32 @@ public class RuleTests
     }
 
     [Fact]
+    public void AShadowLevelDropFiresThePerksAndBreaksTheAmberRise()
+    {
+        Battle("Spyer");
+        foreach (Type type in new[] { Type.ShadowLevelDown, Type.BKHealCharge, Type.BKDebuffDelay })
+        {
+            PlayerInfoHandler.playerSBM.AddSuperBuff(new SuperBuff(type, "1"));
+        }
+        PlayerInfoHandler.currPlayerHp = 200;
+        Play("enter Lamp", "anim Lamp TakeLamp", "trigger enter Lamp Monster", "press 0", "frames 1");
+        Assert.Equal(120 - 3, MonsterHandler.currMonsterHp);
+        Assert.Equal(200 + 23, PlayerInfoHandler.currPlayerHp);
+        float charged = new[] { PlayerInfoHandler.currentSkill1ChargeLv, PlayerInfoHandler.currentSkill2ChargeLv, PlayerInfoHandler.currentSkill3ChargeLv }.Sum() * 20
+            + PlayerInfoHandler.currentSkill1ChargeVal + PlayerInfoHandler.currentSkill2ChargeVal + PlayerInfoHandler.currentSkill3ChargeVal;
+        Assert.Equal(20, charged);
+        Assert.Equal(4, MonsterHandler.monsterBM.GetDebuffList()[5].Single().endRoundNum);
+
+        Battle("AmberShadowServer");
+        AmberShadowServer.isInDirtyRise = true;
+        AmberShadowServer.cagedLight = 5;
+        NextRound.BreakDown();
+        Assert.False(AmberShadowServer.isInDirtyRise);
+        Assert.Equal(0, AmberShadowServer.cagedLight);
+        Assert.Equal(10, PlayerInfoHandler.currentSkill1ChargeVal + PlayerInfoHandler.currentSkill2ChargeVal + PlayerInfoHandler.currentSkill3ChargeVal + 20 * (PlayerInfoHandler.currentSkill1ChargeLv + PlayerInfoHandler.currentSkill2ChargeLv + PlayerInfoHandler.currentSkill3ChargeLv));
+    }
+
+    [Fact]
     public void ShadowBackTriggersAfterFiveRoundsAtLevelOneThenEnds()
     {
         Battle("Spyer");
