@@ -138,12 +138,11 @@ namespace UnityEngine
         /// <summary>
         /// Runs action; an exception is printed and the frame goes on, as in Unity.
         /// </summary>
-        public static bool Guard(Action action)
+        internal static void Guard(Action action)
         {
             try
             {
                 action();
-                return true;
             }
             catch (Exception e)
             {
@@ -152,7 +151,6 @@ namespace UnityEngine
                     e = e.InnerException;
                 }
                 System.Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-                return false;
             }
         }
 
