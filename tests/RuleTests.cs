@@ -438,6 +438,25 @@ public class RuleTests
     }
 
     [Fact]
+    public void EveryMonsterHasItsStatsAtEveryLevelARunReaches()
+    {
+        BossAfterAFight();
+        var monsters = Enumerable.Range(1, 6).SelectMany(level => new Monster[]
+        {
+            new Spyer("Normal", "窥视者", level, 1), new StrangeBird("Normal", "洞中怪鸟", level, 1), new Mushroom("Normal", "腐蕈", level, 1),
+            new WhisperFog("Normal", "呢喃迷雾", level, 1), new LostChapter("Normal", "散落的章节", level, 1),
+            new NorthWellShield("Advanced", "诺斯维尔盾卫", level, 1), new AmberShadowServer("Advanced", "安布尔侍影者", level, 1),
+            new ShadowStoneEngraver("Advanced", "影石镌刻师", level, 1)
+        }).Append(MonsterHandler.currentMonster);
+        foreach (Monster m in monsters)
+        {
+            Assert.All(new[] { m.maxShadowValue, m.shaValRestore, m.initShadowValue, m.atk, m.hp, m.pDef, m.mDef, m.atkWill1, m.atkWill2, m.atkWill3, m.shaValReq2, m.shaValReq3 }, v => Assert.True(v > 0));
+        }
+        PlayerInfoHandler.ReadLevelData(6);
+        Assert.Equal(99999, PlayerInfoHandler.nextLevelExp);
+    }
+
+    [Fact]
     public void NormalMonstersTakeTheirTurns()
     {
         Battle("Spyer");
