@@ -387,7 +387,7 @@ public class JobTests
         Play("click WinButton");
         Assert.Equal("选择1个随机<color=#00CC00>1级词条</color>", Text("TitleText"));
         Assert.Equal(3, Find("SuperBuffList").transform.childCount);
-        string chosen = Find("SuperBuffList/1/NameAndLevel").GetComponent<TextMeshProUGUI>().text;
+        string chosen = Text("SuperBuffList/1/NameAndLevel");
         Play("click SuperBuffList/1");
         Assert.Equal("MapLevel1", Front());
         Assert.Equal(chosen, PlayerInfoHandler.playerSBM.GetSuperBuffList().Single().GetName() + " - Lv. 1");

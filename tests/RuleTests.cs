@@ -20,6 +20,13 @@ public class RuleTests
     }
 
     /// <summary>
+    /// All charge given to the three skills, every charge level counting its requirement of 20.
+    /// </summary>
+    static float TotalCharge() =>
+        20 * (PlayerInfoHandler.currentSkill1ChargeLv + PlayerInfoHandler.currentSkill2ChargeLv + PlayerInfoHandler.currentSkill3ChargeLv)
+        + PlayerInfoHandler.currentSkill1ChargeVal + PlayerInfoHandler.currentSkill2ChargeVal + PlayerInfoHandler.currentSkill3ChargeVal;
+
+    /// <summary>
     /// A boss fight in Room1_2 after a won fight in Room1_1, as a run reaches it.
     /// </summary>
     static void BossAfterAFight()
@@ -296,9 +303,7 @@ public class RuleTests
         Play("enter Lamp", "anim Lamp TakeLamp", "trigger enter Lamp Monster", "press 0", "frames 1");
         Assert.Equal(120 - 3, MonsterHandler.currMonsterHp);
         Assert.Equal(200 + 23, PlayerInfoHandler.currPlayerHp);
-        float charged = new[] { PlayerInfoHandler.currentSkill1ChargeLv, PlayerInfoHandler.currentSkill2ChargeLv, PlayerInfoHandler.currentSkill3ChargeLv }.Sum() * 20
-            + PlayerInfoHandler.currentSkill1ChargeVal + PlayerInfoHandler.currentSkill2ChargeVal + PlayerInfoHandler.currentSkill3ChargeVal;
-        Assert.Equal(20, charged);
+        Assert.Equal(20, TotalCharge());
         Assert.Equal(4, MonsterHandler.monsterBM.GetDebuffList()[5].Single().endRoundNum);
 
         Battle("AmberShadowServer");
@@ -307,7 +312,7 @@ public class RuleTests
         NextRound.BreakDown();
         Assert.False(AmberShadowServer.isInDirtyRise);
         Assert.Equal(0, AmberShadowServer.cagedLight);
-        Assert.Equal(10, PlayerInfoHandler.currentSkill1ChargeVal + PlayerInfoHandler.currentSkill2ChargeVal + PlayerInfoHandler.currentSkill3ChargeVal + 20 * (PlayerInfoHandler.currentSkill1ChargeLv + PlayerInfoHandler.currentSkill2ChargeLv + PlayerInfoHandler.currentSkill3ChargeLv));
+        Assert.Equal(10, TotalCharge());
     }
 
     [Fact]
