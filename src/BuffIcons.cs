@@ -390,7 +390,7 @@ public class BuffIcons : MonoBehaviour
         {
             monsterBKIcon.GetComponent<Image>().enabled = false;
             monsterBKIcon.GetComponent<CircleCollider2D>().enabled = false;
-            monsterBKIcon.GetComponent<ShowDescriptionByMouseOver>().enabled = true;
+            monsterBKIcon.GetComponent<ShowDescriptionByMouseOver>().enabled = false;
         }
 
         //刷新死线Icon

@@ -8,6 +8,8 @@ public class CameraFov : MonoBehaviour {
     public float maxFov = 55.0f;
     public float defaultFov = 40.0f;
     public float speed = 0.02f;
+    // Degrees per unit of scroll input: a wheel notch of about 0.1 moves the target 5 degrees.
+    public float scrollSensitivity = 50.0f;
 
     public float currentFov;
     public float finalFov;
@@ -27,9 +29,7 @@ public class CameraFov : MonoBehaviour {
         //过渡缩放视野
         input = Input.GetAxis("Mouse ScrollWheel");
         if (input != 0) {
-            // The raw scroll delta is added in degrees. A typical notch of about 0.1 moves the
-            // target only 0.1 degrees.
-            finalFov = currentFov + input;
+            finalFov = currentFov + input * scrollSensitivity;
 
             // The target is clamped only when there is scroll input. Values set otherwise are not
             // checked.

@@ -22,14 +22,15 @@ public class ConfirmAndMessage : MonoBehaviour
         FinishBox,
     }
     /// <summary>
-    /// Listeners are added here but never cleared first; only BackToMap removes itself after
-    /// running, so RefreshBox and FinishBox stack one more listener on each call.
+    /// First clears the listeners that earlier calls added, so only the handler for this call runs;
+    /// the panel's own persistent call stays.
     /// </summary>
     public static void MessageBox(string message, MessageButtonEvents messageEvent)
     {
         GameObject messa = GameObject.Find("ConfirmAndMessage").transform.Find("MessagePanel").gameObject;
         GameObject button = GameObject.Find("ConfirmAndMessage").transform.Find("MessagePanel/Button").gameObject;
         messa.GetComponentInChildren<TextMeshProUGUI>().text = message;
+        button.GetComponent<Button>().onClick.RemoveAllListeners();
         switch(messageEvent)
         {
             case MessageButtonEvents.BackToMap:

@@ -138,7 +138,7 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
     private void HealPlayer()
     {
         //减少腐败孢子层数
-        if (MonsterHandler.currentMonster.GetType().ToString() == "Mushroom" && Mushroom.fbNum != 0)
+        if (MonsterHandler.currentMonster.GetType().ToString() == "Mushroom" && Mushroom.fbNum != 0 && PlayerInfoHandler.currPlayerHp != PlayerInfoHandler.GetPlayerHp())
         {
             float res = UnityEngine.Random.Range(0f, 1f);
             // Stack removal chance grows with the light level: 50%, 65% or 80% at levels 1 to 3;
@@ -192,11 +192,11 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
             // cost 9: 5/10 * 9 = 4.5.
             float value = float.Parse(((float)(PlayerInfoHandler.currPlayerHp + healVal - PlayerInfoHandler.GetPlayerHp()) / healVal * LVToBack).ToString("F2"));
             healVal = (int)(PlayerInfoHandler.GetPlayerHp() - PlayerInfoHandler.currPlayerHp);
-            // The refund is added and capped at the current maximum before the full cost is taken,
+            // The full cost is taken before the refund is added and capped at the current maximum,
             // so the net spend is cost minus refund.
             PlayerInfoHandler.currPlayerHp = PlayerInfoHandler.GetPlayerHp();
-            PlayerInfoHandler.currLightValue = PlayerInfoHandler.currLightValue + value > PlayerInfoHandler.currMaxLightValue ? PlayerInfoHandler.currMaxLightValue : PlayerInfoHandler.currLightValue + value;
             PlayerInfoHandler.ConsumeLightValue();
+            PlayerInfoHandler.currLightValue = PlayerInfoHandler.currLightValue + value > PlayerInfoHandler.currMaxLightValue ? PlayerInfoHandler.currMaxLightValue : PlayerInfoHandler.currLightValue + value;
             BattleHandler.console.Write("治疗溢出，已返还 <color=#FFFF00>" + value + "</color> 点光照值");
         }
 

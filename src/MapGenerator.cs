@@ -45,6 +45,8 @@ public class MapGenerator : MonoBehaviour
     private void Start()
     {
         MapLevel1();
+        // The line count is static, so it starts again for each new map.
+        lineNum = 0;
         LinkLevel1Rooms();
 
         BattleHandler.playerCurrentRoom = BattleHandler.GetLv1Room("Start");

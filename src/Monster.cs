@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Base monster: stats are read from a per-difficulty XML file for the given name and level.
@@ -95,60 +96,60 @@ public class Monster
                                 switch (item.Name)
                                 {
                                     case "MaxShaVal":
-                                        // float.Parse uses the current culture, so a decimal comma
-                                        // locale can misread or reject values like "1.5".
-                                        this.maxShadowValue = float.Parse(item.InnerText);
+                                        // The data is read in the invariant culture, so a decimal
+                                        // comma locale reads values like "1.5" as written.
+                                        this.maxShadowValue = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "ShaValRestore":
-                                        this.shaValRestore = float.Parse(item.InnerText);
+                                        this.shaValRestore = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "InitShaVal":
-                                        this.initShadowValue = float.Parse(item.InnerText);
+                                        this.initShadowValue = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "Atk":
-                                        this.atk = float.Parse(item.InnerText);
+                                        this.atk = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "Hp":
-                                        this.hp = float.Parse(item.InnerText);
+                                        this.hp = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "Pdef":
-                                        this.pDef = float.Parse(item.InnerText);
+                                        this.pDef = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "Mdef":
-                                        this.mDef = float.Parse(item.InnerText);
+                                        this.mDef = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkWill1":
-                                        this.atkWill1 = float.Parse(item.InnerText);
+                                        this.atkWill1 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "ScareProb":
-                                        this.scareProb = float.Parse(item.InnerText);
+                                        this.scareProb = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkProbPlus":
-                                        this.atkProbPlus = float.Parse(item.InnerText);
+                                        this.atkProbPlus = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "ShaValReq2":
-                                        this.shaValReq2 = float.Parse(item.InnerText);
+                                        this.shaValReq2 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkPlus2":
-                                        this.atkPlus2 = float.Parse(item.InnerText);
+                                        this.atkPlus2 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "DefPlus2":
-                                        this.defPlus2 = float.Parse(item.InnerText);
+                                        this.defPlus2 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkWill2":
-                                        this.atkWill2 = float.Parse(item.InnerText);
+                                        this.atkWill2 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "ShaValReq3":
-                                        this.shaValReq3 = float.Parse(item.InnerText);
+                                        this.shaValReq3 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkPlus3":
-                                        this.atkPlus3 = float.Parse(item.InnerText);
+                                        this.atkPlus3 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "DefPlus3":
-                                        this.defPlus3 = float.Parse(item.InnerText);
+                                        this.defPlus3 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
                                     case "AtkWill3":
-                                        this.atkWill3 = float.Parse(item.InnerText);
+                                        this.atkWill3 = float.Parse(item.InnerText, CultureInfo.InvariantCulture);
                                         break;
 
                                     default:

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using System.Threading;
+using System.Collections;
 
 
 /// <summary>
@@ -138,8 +138,8 @@ public class MonsterHandler : MonoBehaviour
     #region 怪物获取
 
     /// <summary>
-    /// Runs the monster's turn and then starts the player's round; this is the only path back to
-    /// the player's turn.
+    /// Runs the monster's turn and a second later starts the player's round; this is the only path
+    /// back to the player's turn.
     /// </summary>
     public static void MonsterDoBehaviour()
     {
@@ -204,9 +204,20 @@ public class MonsterHandler : MonoBehaviour
             }
         }
 
-        // This blocks the main thread for a second, so the game freezes during the pause instead
-        // of animating.
-        Thread.Sleep(1000);
+        // The second's pause runs as a coroutine on the battle's NextRound button, so the frames go
+        // on during it and it ends with the battle scene.
+        GameObject.Find("NextRound").GetComponent<NextRound>().StartCoroutine(PlayerRoundStartLater());
+    }
+
+    /// <summary>
+    /// Starts the player's round after one second, 50 fixed updates.
+    /// </summary>
+    static IEnumerator PlayerRoundStartLater()
+    {
+        for (int i = 0; i < 50; i++)
+        {
+            yield return new WaitForFixedUpdate();
+        }
         NextRound.PlayerRoundStart();
     }
 

@@ -314,7 +314,7 @@ public class NextRound : MonoBehaviour
 
         // Map levels outside 1 to 3 leave count at 0, and shadowBackCount reaches 0 only at the
         // start, so the trigger can then fire immediately.
-        if (MonsterHandler.shadowBackCount == count && !MonsterHandler.hasShadowBackTriggered)
+        if (MonsterHandler.shadowBackCount == count && !MonsterHandler.hasShadowBackTriggered && !MonsterHandler.isInShadowBack)
         {
             BattleHandler.console.Write(">>死线回潮<< 已触发，怪物的暗影值、伤害与抗性大幅增加，持续 " + round + " 回合");
             MonsterHandler.currShadowValue = MonsterHandler.currentMonster.maxShadowValue * 0.5f;
@@ -381,10 +381,10 @@ public class NextRound : MonoBehaviour
 
         if (PlayerInfoHandler.currLightValue + restore > PlayerInfoHandler.currMaxLightValue)
         {
+            // This runs before the clamp, so the logged number is the room that was left, the
+            // amount actually added.
+            BattleHandler.console.Write(string.Format("已回复 <color=yellow>{0}</color> 点光照值，光照值满溢了", PlayerInfoHandler.currMaxLightValue - PlayerInfoHandler.currLightValue));
             PlayerInfoHandler.currLightValue = PlayerInfoHandler.currMaxLightValue;
-            // This runs after the clamp, so the logged number is the restore amount less the room
-            // that was left, not the amount actually added.
-            BattleHandler.console.Write(string.Format("已回复 <color=yellow>{0}</color> 点光照值，光照值满溢了", PlayerInfoHandler.currLightValue + restore - PlayerInfoHandler.currMaxLightValue));
         }
         else
         {

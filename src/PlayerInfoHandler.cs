@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 using TMPro;
 using UnityEngine.SceneManagement;
 
@@ -487,63 +488,63 @@ public class PlayerInfoHandler : MonoBehaviour
                         if (i.Name == "MaxLV")
                         {
                             // Current max light starts equal to the default max.
-                            currMaxLightValue = defMaxLightValue = float.Parse(i.InnerText);
+                            currMaxLightValue = defMaxLightValue = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "DefInitLV")
                         {
-                            defInitLightValue = float.Parse(i.InnerText);
+                            defInitLightValue = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "DefLVRestore")
                         {
-                            defLVRestore = float.Parse(i.InnerText);
+                            defLVRestore = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "DefLVConsume")
                         {
-                            defLVConsume = float.Parse(i.InnerText);
+                            defLVConsume = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "ReqLV3")
                         {
-                            currReqLV3 = reqLV3 = float.Parse(i.InnerText);
+                            currReqLV3 = reqLV3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "ReqLV2")
                         {
-                            currReqLV2 = reqLV2 = float.Parse(i.InnerText);
+                            currReqLV2 = reqLV2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "SkillChargeSpeed1")
                         {
-                            defSkillChargeSpeed1 = float.Parse(i.InnerText);
+                            defSkillChargeSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "SkillChargeSpeed2")
                         {
-                            defSkillChargeSpeed2 = float.Parse(i.InnerText);
+                            defSkillChargeSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "SkillChargeSpeed3")
                         {
-                            defSkillChargeSpeed3 = float.Parse(i.InnerText);
+                            defSkillChargeSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "ShadowCutSpeed1")
                         {
-                            defShadowCutSpeed1 = float.Parse(i.InnerText);
+                            defShadowCutSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "ShadowCutSpeed2")
                         {
-                            defShadowCutSpeed2 = float.Parse(i.InnerText);
+                            defShadowCutSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "ShadowCutSpeed3")
                         {
-                            defShadowCutSpeed3 = float.Parse(i.InnerText);
+                            defShadowCutSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "HealSpeed1")
                         {
-                            defHealSpeed1 = float.Parse(i.InnerText);
+                            defHealSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "HealSpeed2")
                         {
-                            defHealSpeed2 = float.Parse(i.InnerText);
+                            defHealSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "HealSpeed3")
                         {
-                            defHealSpeed3 = float.Parse(i.InnerText);
+                            defHealSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (i.Name == "Skill")
                         {
@@ -555,15 +556,15 @@ public class PlayerInfoHandler : MonoBehaviour
                                     {
                                         if (content.Name == "ChargeValueReq1")
                                         {
-                                            skill1ChargeLv1Req = float.Parse(content.InnerText);
+                                            skill1ChargeLv1Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq2")
                                         {
-                                            skill1ChargeLv2Req = float.Parse(content.InnerText);
+                                            skill1ChargeLv2Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq3")
                                         {
-                                            skill1ChargeLv3Req = float.Parse(content.InnerText);
+                                            skill1ChargeLv3Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "DefCoolDown")
                                         {
@@ -577,15 +578,15 @@ public class PlayerInfoHandler : MonoBehaviour
                                     {
                                         if (content.Name == "ChargeValueReq1")
                                         {
-                                            skill2ChargeLv1Req = float.Parse(content.InnerText);
+                                            skill2ChargeLv1Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq2")
                                         {
-                                            skill2ChargeLv2Req = float.Parse(content.InnerText);
+                                            skill2ChargeLv2Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq3")
                                         {
-                                            skill2ChargeLv3Req = float.Parse(content.InnerText);
+                                            skill2ChargeLv3Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "DefCoolDown")
                                         {
@@ -599,15 +600,15 @@ public class PlayerInfoHandler : MonoBehaviour
                                     {
                                         if (content.Name == "ChargeValueReq1")
                                         {
-                                            skill3ChargeLv1Req = float.Parse(content.InnerText);
+                                            skill3ChargeLv1Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq2")
                                         {
-                                            skill3ChargeLv2Req = float.Parse(content.InnerText);
+                                            skill3ChargeLv2Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "ChargeValueReq3")
                                         {
-                                            skill3ChargeLv3Req = float.Parse(content.InnerText);
+                                            skill3ChargeLv3Req = float.Parse(content.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (content.Name == "DefCoolDown")
                                         {
@@ -678,11 +679,11 @@ public class PlayerInfoHandler : MonoBehaviour
                                         }
                                         else if (iii.Name == "CRate")
                                         {
-                                            cRate = float.Parse(iii.InnerText);
+                                            cRate = float.Parse(iii.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (iii.Name == "CDmg")
                                         {
-                                            cDmg = float.Parse(iii.InnerText);
+                                            cDmg = float.Parse(iii.InnerText, CultureInfo.InvariantCulture);
                                         }
                                         else if (iii.Name == "Exp")
                                         {

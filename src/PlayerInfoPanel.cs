@@ -63,10 +63,9 @@ public class PlayerInfoPanel : MonoBehaviour
             );
         textMeshProUGUI_expText1.text = "Lv. " + PlayerInfoHandler.playerStageLevel.ToString();
         textMeshProUGUI_expText2.text = string.Format("{0} / {1}", PlayerInfoHandler.playerCurrentExp, PlayerInfoHandler.nextLevelExp);
-        // The value is set before maxValue, so with the old max still active it can be clamped
-        // down if exp exceeds that max.
-        slider_expBar.value = PlayerInfoHandler.playerCurrentExp;
+        // maxValue is set before the value, so the value is not clamped to the old max.
         slider_expBar.maxValue = PlayerInfoHandler.nextLevelExp;
+        slider_expBar.value = PlayerInfoHandler.playerCurrentExp;
     }
 
     IEnumerator PanelClose(float start,float end)

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 public class PlayerInteraction : MonoBehaviour
 {
     private Image img;
+    private Collider2D touching;
     public Sprite[] FKeyTypes;
     // Start is called before the first frame update
     void Start()
@@ -17,7 +18,16 @@ public class PlayerInteraction : MonoBehaviour
         img.enabled = false;
     }
 
-    void OnTriggerStay2D(Collider2D collision)
+    // A key press holds for one frame, so F is read once a frame here, not in a physics callback.
+    void Update()
+    {
+        if (touching != null)
+        {
+            CheckFKey(touching);
+        }
+    }
+
+    void CheckFKey(Collider2D collision)
     {
         if (Input.GetKeyDown(KeyCode.F))
         {
@@ -30,6 +40,7 @@ public class PlayerInteraction : MonoBehaviour
     }
     void OnTriggerEnter2D(Collider2D collision)
     {
+        touching = collision;
         if (collision.transform.name == "cave")
         {
             img.enabled = true;
@@ -40,6 +51,7 @@ public class PlayerInteraction : MonoBehaviour
     void OnTriggerExit2D(Collider2D collision)
     {
         // Hides the prompt on leaving any trigger, not just the cave.
+        touching = null;
         img.enabled = false;
     }
 

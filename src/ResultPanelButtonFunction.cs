@@ -27,13 +27,13 @@ public class ResultPanelButtonFunction : MonoBehaviour
         {
             if (SpecialRoomFunction.selectedBattleRoomType == "NormalBattle")
             {
-                // Special rooms offer a single level-1 perk; both battle types use the same level
-                // and count.
+                // Special rooms offer a single perk: level 1 after a normal battle, level 2 after
+                // an advanced one.
                 ProvideSuperBuff.RandomSuperBuff("获得了武器中残余的<color=#00CC00>些许</color>力量", 1, 1, 1);
             }
             else if (SpecialRoomFunction.selectedBattleRoomType == "AdvancedBattle")
             {
-                ProvideSuperBuff.RandomSuperBuff("获得了武器中残余的<color=#D030FF>许多</color>力量", 1, 1, 1);
+                ProvideSuperBuff.RandomSuperBuff("获得了武器中残余的<color=#D030FF>许多</color>力量", 1, 2, 1);
             }
         }
     }

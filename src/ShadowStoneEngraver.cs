@@ -222,7 +222,7 @@ public class ShadowStoneEngraver: Monster
         }
         else
         {
-            BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10).ToString("F2")));
+            BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10f).ToString("F2")));
         }
     }
 }

@@ -75,7 +75,7 @@ public class ShieldManager
 
     /// <summary>
     /// Returns the damage left after all shields; an emptied shield stays until the next
-    /// RoundRefresh.
+    /// RoundRefresh, passed over so that it does not break again.
     /// </summary>
     public int ConsumeShield(int dmg)
     {
@@ -87,7 +87,7 @@ public class ShieldManager
                 shieldList[i].shieldValue = shieldList[i].shieldValue - temp;
                 temp = 0;
             }
-            else
+            else if (shieldList[i].shieldValue != 0)
             {
                 temp = temp - shieldList[i].shieldValue;
                 shieldList[i].shieldValue = 0;
@@ -121,7 +121,7 @@ public class ShieldManager
         {
             for (int j = i + 1; j < shieldList.Count(); j++)
             {
-                if (shieldList[i].endRoundNum >= shieldList[j].endRoundNum)
+                if (shieldList[i].endRoundNum > shieldList[j].endRoundNum)
                 {
                     temp = shieldList[i];
                     shieldList[i] = shieldList[j];

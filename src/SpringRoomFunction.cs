@@ -114,7 +114,7 @@ public class SpringRoomFunction : MonoBehaviour
                     
                     // The arguments 5, 1, 1 match the description of choosing from 5 random
                     // level-1 buffs.
-                    ProvideSuperBuff.RandomSuperBuff("选择1个<color=00CC00>1级词条</color>", 5, 1, 1);
+                    ProvideSuperBuff.RandomSuperBuff("选择1个<color=#00CC00>1级词条</color>", 5, 1, 1);
                     break;
                 }
             case 2:

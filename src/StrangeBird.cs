@@ -33,7 +33,7 @@ public class StrangeBird : Monster
 
         //初始化
         isInBlackFeather = false;
-        // The first screech happens on round 1; later ones follow the += 3 step below.
+        // The first screech happens on round 1; later ones follow the += 2 step below.
         nextSkill1Round = 1;
         blackFeatherEndRound = 0;
     }
@@ -50,15 +50,18 @@ public class StrangeBird : Monster
         if (BattleHandler.roundCounter.GetRoundNum() == nextSkill1Round)
         {
             BattleHandler.console.Write(MonsterHandler.currentMonster.name + "发出了怪异的嘶吼");
-            // The interval is 3 rounds, so screeches land on rounds 1, 4, 7, and so on, even
-            // though the comment says every 2.
-            nextSkill1Round += 3;
+            // The interval is 2 rounds, so screeches land on rounds 1, 3, 5, and so on.
+            nextSkill1Round += 2;
             //Random get power
             List<int> statusList = new List<int>();
-            // The int overload of Random.Range excludes its max, giving values 1 to 4; both picks
-            // may match, so one stat can be stolen twice.
+            // The int overload of Random.Range excludes its max, giving values 1 to 4; the second
+            // pick skips the first, so two different stats are stolen.
             statusList.Add(Random.Range(1, 5));
-            statusList.Add(Random.Range(1, 5));
+            statusList.Add(Random.Range(1, 4));
+            if (statusList[1] >= statusList[0])
+            {
+                statusList[1]++;
+            }
             int statusChange = 0;
             foreach (int iter in statusList)
             {
@@ -73,8 +76,7 @@ public class StrangeBird : Monster
                         BattleHandler.console.Write(MonsterHandler.currentMonster.name + "偷取了攻击力");
                         break;
                     case 2:
-                        // 10% of current HP, so the second HP steal in the same screech takes
-                        // less.
+                        // 10% of current HP.
                         statusChange = Mathf.CeilToInt(PlayerInfoHandler.currPlayerHp * 0.1f);
                         MonsterHandler.HealMonster(statusChange);
                         PlayerInfoHandler.DealSpecialDamageToPlayer(statusChange);

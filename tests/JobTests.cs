@@ -1,5 +1,6 @@
 // One test a job of ../shared/jobs.md, played through host/'s scenes, clicks, keys and frames.
 using System;
+using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -65,6 +66,8 @@ public class JobTests
 
         Camera camera = Camera.main;
         Assert.Equal(40, camera.fieldOfView);
+        Play("scroll 0.1", "frames 300");
+        Assert.InRange(camera.fieldOfView, 44.9f, 45f);
         Play("scroll 100", "frames 300");
         Assert.InRange(camera.fieldOfView, 54.9f, 55f);
         Play("scroll -100", "frames 300");
@@ -134,6 +137,10 @@ public class JobTests
         Assert.Equal(27, lines.Count(s => s == "ForwardLine"));
         Assert.Equal(forward - 27, lines.Count(s => s == "CrossLine"));
         Assert.Equal(back, lines.Count(s => s == "BackLine"));
+
+        Play("click GiveUp", "click ConfirmPanel/ConfirmButton", "frames 2", "trigger enter Player cave", "key F", "click ConfirmButton", "frames 2");
+        panel = Find("RoomPanel").transform;
+        Assert.All(Enumerable.Range(0, panel.childCount - 26), i => Assert.StartsWith("ScriptGeneratedLine", panel.GetChild(i).name));
 
         Assert.Equal("Start", BattleHandler.playerCurrentRoom.GetRoomName());
         Assert.Equal(Find("Start").transform.localPosition.y + 30, Find("PlayerIcon").transform.localPosition.y);
@@ -255,10 +262,14 @@ public class JobTests
     [Fact]
     public void BattleSetupAtThePlayersLevelAndBattleStartHeal()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         EnterCave();
         PlayerInfoHandler.playerStageLevel = 2;
         BattleHandler.normalMonsters = new[] { "Spyer" };
         EnterRoom("NormalBattle");
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(0.7f, PlayerInfoHandler.reqLV3);
         Monster spyer = Assert.IsType<Spyer>(MonsterHandler.currentMonster);
         Assert.Equal(21, spyer.atk);
         Assert.Equal(138, MonsterHandler.currMonsterHp);
@@ -324,6 +335,10 @@ public class JobTests
         Assert.Equal(300, PlayerInfoHandler.currPlayerHp);
         Assert.Equal(80 + 15.83f - 20, PlayerInfoHandler.currLightValue, 3);
         Assert.Contains("治疗溢出，已返还", Text("Console"));
+        PlayerInfoHandler.currLightValue = 100;
+        PlayerInfoHandler.currPlayerHp = 290;
+        Play("press 0");
+        Assert.Equal(100 - 20 + 15.83f, PlayerInfoHandler.currLightValue, 3);
 
         Play("trigger exit Lamp Player", "trigger enter Lamp Monster", "press 0");
         Assert.Equal(80 - 40, MonsterHandler.currShadowValue);
@@ -346,6 +361,9 @@ public class JobTests
         PlayerInfoHandler.currLightValue = 50;
         Play("click Skill1", "click NextRound", "frames 2");
         Assert.Contains("窥视者使用了攻击", Text("Console"));
+        Assert.Equal("1", Text("RoundText"));
+        Assert.False(Find("NextRound").GetComponent<Button>().interactable);
+        Play("frames 48");
         Assert.True(PlayerInfoHandler.currPlayerHp < 300);
         Assert.Equal("2", Text("RoundText"));
         Assert.Equal(62, PlayerInfoHandler.currLightValue);
@@ -369,7 +387,7 @@ public class JobTests
         Assert.Equal(4, MonsterHandler.nextBreakDownRound);
         Assert.Equal(2f, MonsterHandler.GetMonsterTakeDMGDownRate());
         Assert.Contains("怪物进入Breakdown状态", Text("Console"));
-        Play("click NextRound");
+        Play("click NextRound", "frames 50");
         Assert.Contains("Breakdown使窥视者暂时失去了行动能力", Text("Console"));
         Assert.False(MonsterHandler.isInBreakDown);
         Assert.Equal(40, MonsterHandler.currShadowValue);
@@ -455,11 +473,13 @@ public class JobTests
     {
         Battle("Spyer");
         Assert.Equal("PhySkill1", Find("Skill1").GetComponent<Image>().sprite.name);
+        PlayerInfoHandler.playerCurrentExp = 12;
         Play("click PlayerInfoButton", "frames 12");
         Assert.Equal(200, Find("PlayerInfoPanel").transform.localPosition.x, 2);
         Assert.StartsWith("攻击力\t\t30\n生命值\t\t300", Text("InfoText"));
         Assert.Equal("Lv. 1", Text("ExpText1"));
-        Assert.Equal("0 / 40", Text("ExpText2"));
+        Assert.Equal("12 / 40", Text("ExpText2"));
+        Assert.Equal(12, Find("ExpBar").GetComponent<Slider>().value);
         Play("click MonsterInfoButton", "frames 12");
         Assert.Contains("攻击与技能描述：\n【攻击1】造成攻击力100%的物理伤害", Text("MonsterInfoText"));
         Play("enter Skill1");

@@ -75,6 +75,11 @@ public class RuleTests
         shields.AddShield(10, 1, "soon");
         shields.AddShield(10, 2, "mid");
         Assert.Equal(new[] { "soon", "mid", "late" }, shields.GetShieldList().Select(s => s.description));
+        var tied = new ShieldManager();
+        tied.AddShield(10, 2, "a");
+        tied.AddShield(10, 2, "b");
+        tied.AddShield(10, 1, "c");
+        Assert.Equal(new[] { 2, 3, 3 }, tied.GetShieldList().Select(s => s.endRoundNum));
         Assert.Equal(0, shields.ConsumeShield(15));
         Assert.Equal(new[] { 0, 5, 10 }, shields.GetShieldList().Select(s => s.shieldValue));
         Assert.Equal(5, shields.ConsumeShield(20));
@@ -92,6 +97,11 @@ public class RuleTests
         Assert.Equal(260 - 10, MonsterHandler.currMonsterHp);
         Assert.Equal(0.5f, MonsterHandler.monsterBM.GetDebuffSum(BuffManager.DebuffType.atk));
         Assert.Contains("成功击破晦暗护盾，诺斯维尔盾卫进入了虚弱状态", Text("Console"));
+        NextRoundStarts();
+        MonsterHandler.monsterSM.AddShield(20, 999);
+        MonsterHandler.DealDamageToMonster(10);
+        Assert.Equal(4, NorthWellShield.weaknessEndRound);
+        Assert.Equal(0.5f, MonsterHandler.monsterBM.GetDebuffSum(BuffManager.DebuffType.atk));
     }
 
     [Fact]
@@ -158,7 +168,7 @@ public class RuleTests
 
         PlayerInfoHandler.cRate = 0;
         MonsterHandler.currAtkProb = 1;
-        Play("click Skill2", "click NextRound");
+        Play("click Skill2", "click NextRound", "frames 50");
         Assert.Contains("<b>架势状态</b>已被触发", Text("Console"));
         Assert.Equal(1, PlayerInfoHandler.currentSkill1ChargeLv);
         Play("click Skill1");
@@ -333,6 +343,10 @@ public class RuleTests
         Assert.Equal(0.5f, MonsterHandler.monsterBM.GetBuffSum(BuffManager.BuffType.dmg));
         Assert.Equal(0.5f, MonsterHandler.monsterBM.GetBuffSum(BuffManager.BuffType.takeDmgDown));
         Assert.Equal(3, MonsterHandler.shadowBackEndRound);
+        NextRoundStarts();
+        NextRound.ShadowBack();
+        Assert.Equal(3, MonsterHandler.shadowBackEndRound);
+        Assert.Equal(0.5f, MonsterHandler.monsterBM.GetBuffSum(BuffManager.BuffType.dmg));
         Play("frames 1");
         Assert.Equal(0, MonsterHandler.shadowBackCount);
         Assert.Contains("死线回潮计数已重置", Text("Console"));
@@ -440,6 +454,19 @@ public class RuleTests
         Play("click WinButton");
         Assert.Equal("选择1个随机<color=#D030FF>2级词条</color>", Text("TitleText"));
         Assert.Matches("Lv. (2|---)$", Text("SuperBuffList/0/NameAndLevel"));
+
+        EnterCave();
+        foreach (Room room in BattleHandler.BH_Lv1Rooms.Where(r => r.GetRoomType() == "NormalBattle"))
+        {
+            room.SetRoomType("AdvancedBattle");
+        }
+        EnterRoom("Special");
+        SeedFor(() => UnityEngine.Random.Range(1, 4) == 3);
+        Play("click Fog", "click WeaponOptions/Option1", "frames 1");
+        MonsterHandler.currMonsterHp = 1;
+        Play("click Skill1", "click WinButton");
+        Assert.Equal("获得了武器中残余的<color=#D030FF>许多</color>力量", Text("TitleText"));
+        Assert.Matches("Lv. (2|---)$", Text("SuperBuffList/0/NameAndLevel"));
     }
 
     [Fact]
@@ -471,9 +498,10 @@ public class RuleTests
         Assert.Equal(0.1f, MonsterHandler.monsterBM.GetBuffSum(BuffManager.BuffType.dmg));
 
         Battle("StrangeBird");
-        SeedFor(() => UnityEngine.Random.Range(1, 5) == 1 && UnityEngine.Random.Range(1, 5) == 1);
+        SeedFor(() => UnityEngine.Random.Range(1, 5) == 1 && UnityEngine.Random.Range(1, 4) == 1);
         StrangeBird.AiBehaviour();
-        Assert.Equal((24, 16f + 3 + 3), (PlayerInfoHandler.atk, MonsterHandler.currentMonster.atk));
+        Assert.Equal((27, 16f + 3), (PlayerInfoHandler.atk, MonsterHandler.currentMonster.atk));
+        Assert.Equal(300 - 30, PlayerInfoHandler.currPlayerHp);
         NextRoundStarts();
         MonsterHandler.currAtkProb = -1;
         StrangeBird.AiBehaviour();
@@ -488,6 +516,10 @@ public class RuleTests
         Assert.Equal("8", Text("PlayerStatus/腐败孢子计数/PSNum"));
         PlayerInfoHandler.currPlayerHp = 200;
         Play("enter Lamp", "anim Lamp TakeLamp", "trigger enter Lamp Player");
+        SeedFor(() => UnityEngine.Random.Range(0f, 1f) <= 0.8f);
+        Play("press 0");
+        Assert.Equal(7, Mushroom.fbNum);
+        PlayerInfoHandler.currPlayerHp = PlayerInfoHandler.GetPlayerHp();
         SeedFor(() => UnityEngine.Random.Range(0f, 1f) <= 0.8f);
         Play("press 0");
         Assert.Equal(7, Mushroom.fbNum);
@@ -540,7 +572,7 @@ public class RuleTests
         SeedFor(() => { UnityEngine.Random.Range(0f, 1f); return UnityEngine.Random.Range(0f, 1f) <= 0.7f; });
         ShadowStoneEngraver.AiBehaviour();
         Assert.Equal(1600 - 481, MonsterHandler.currShadowValue);
-        Assert.Equal("48.00%", Text("MonsterBKandSB/影之技能石-充能进度/MSNum"));
+        Assert.Equal("48.10%", Text("MonsterBKandSB/影之技能石-充能进度/MSNum"));
         Assert.Equal(300 - 234, PlayerInfoHandler.currPlayerHp);
         MonsterHandler.currAtkProb = -1;
         SeedFor(() => { UnityEngine.Random.Range(0f, 1f); return UnityEngine.Random.Range(0f, 1f) <= 0.7f; });
