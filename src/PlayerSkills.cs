@@ -40,19 +40,29 @@ public class PlayerSkills : MonoBehaviour
     public static int phySkill3Count;
     public static float shadowCutCoe;
 
+    // The buttons wait for the player's round, as the lamp does, through the monster turn's pause.
     public void ClickSkill1()
     {
-        UseSkill1();
+        if (PlayerInfoHandler.isNowPlayerRound)
+        {
+            UseSkill1();
+        }
     }
 
     public void ClickSkill2()
     {
-        UseSkill2();
+        if (PlayerInfoHandler.isNowPlayerRound)
+        {
+            UseSkill2();
+        }
     }
 
     public void ClickSkill3()
     {
-        UseSkill3();
+        if (PlayerInfoHandler.isNowPlayerRound)
+        {
+            UseSkill3();
+        }
     }
 
     //物理技能

@@ -363,7 +363,9 @@ public class JobTests
         Assert.Contains("窥视者使用了攻击", Text("Console"));
         Assert.Equal("1", Text("RoundText"));
         Assert.False(Find("NextRound").GetComponent<Button>().interactable);
-        Play("frames 48");
+        Play("click Skill2");
+        Assert.Equal(0, PlayerInfoHandler.playerSM.GetShieldSum());
+        Play("frames 47");
         Assert.True(PlayerInfoHandler.currPlayerHp < 300);
         Assert.Equal("2", Text("RoundText"));
         Assert.Equal(62, PlayerInfoHandler.currLightValue);
