@@ -71,38 +71,38 @@ public class BuffIcons : MonoBehaviour
         buffPrefab = Resources.Load("Prefabs/BuffImage") as GameObject;
 
 
-        bufficon_atk = Resources.Load<Sprite>("BuffIcons/bufficon_atk") as Sprite;
-        bufficon_hp = Resources.Load<Sprite>("BuffIcons/bufficon_hp") as Sprite;
-        bufficon_pdef = Resources.Load<Sprite>("BuffIcons/bufficon_pdef") as Sprite;
-        bufficon_mdef = Resources.Load<Sprite>("BuffIcons/bufficon_mdef") as Sprite;
-        bufficon_dmg = Resources.Load<Sprite>("BuffIcons/bufficon_dmg") as Sprite;
-        bufficon_takedmg = Resources.Load<Sprite>("BuffIcons/bufficon_takedmg") as Sprite;
-        bufficon_crate = Resources.Load<Sprite>("BuffIcons/bufficon_crate") as Sprite;
-        bufficon_cdmg = Resources.Load<Sprite>("BuffIcons/bufficon_cdmg") as Sprite;
-        bufficon_heal = Resources.Load<Sprite>("BuffIcons/bufficon_heal") as Sprite;
-        bufficon_LVRestore = Resources.Load<Sprite>("BuffIcons/bufficon_LVRestore") as Sprite;
-        bufficon_LVConsume = Resources.Load<Sprite>("BuffIcons/bufficon_LVConsume") as Sprite;
-        bufficon_shadowcut = Resources.Load<Sprite>("BuffIcons/bufficon_shadowcut") as Sprite;
-        bufficon_skillcharge= Resources.Load<Sprite>("BuffIcons/bufficon_skillcharge") as Sprite;
-        bufficon_shadowcutresist= Resources.Load<Sprite>("BuffIcons/bufficon_shadowcutresist") as Sprite;
+        bufficon_atk = Resources.Load<Sprite>("BuffIcons/bufficon_atk");
+        bufficon_hp = Resources.Load<Sprite>("BuffIcons/bufficon_hp");
+        bufficon_pdef = Resources.Load<Sprite>("BuffIcons/bufficon_pdef");
+        bufficon_mdef = Resources.Load<Sprite>("BuffIcons/bufficon_mdef");
+        bufficon_dmg = Resources.Load<Sprite>("BuffIcons/bufficon_dmg");
+        bufficon_takedmg = Resources.Load<Sprite>("BuffIcons/bufficon_takedmg");
+        bufficon_crate = Resources.Load<Sprite>("BuffIcons/bufficon_crate");
+        bufficon_cdmg = Resources.Load<Sprite>("BuffIcons/bufficon_cdmg");
+        bufficon_heal = Resources.Load<Sprite>("BuffIcons/bufficon_heal");
+        bufficon_LVRestore = Resources.Load<Sprite>("BuffIcons/bufficon_LVRestore");
+        bufficon_LVConsume = Resources.Load<Sprite>("BuffIcons/bufficon_LVConsume");
+        bufficon_shadowcut = Resources.Load<Sprite>("BuffIcons/bufficon_shadowcut");
+        bufficon_skillcharge= Resources.Load<Sprite>("BuffIcons/bufficon_skillcharge");
+        bufficon_shadowcutresist= Resources.Load<Sprite>("BuffIcons/bufficon_shadowcutresist");
 
 
         // Sprites are loaded once per Start and shared by every icon, so icons never need to load
         // them again.
-        debufficon_atk = Resources.Load<Sprite>("DebuffIcons/debufficon_atk") as Sprite;
-        debufficon_hp = Resources.Load<Sprite>("DebuffIcons/debufficon_hp") as Sprite;
-        debufficon_pdef = Resources.Load<Sprite>("DebuffIcons/debufficon_pdef") as Sprite;
-        debufficon_mdef = Resources.Load<Sprite>("DebuffIcons/debufficon_mdef") as Sprite;
-        debufficon_dmg = Resources.Load<Sprite>("DebuffIcons/debufficon_dmg") as Sprite;
-        debufficon_takedmg = Resources.Load<Sprite>("DebuffIcons/debufficon_takedmg") as Sprite;
-        debufficon_crate = Resources.Load<Sprite>("DebuffIcons/debufficon_crate") as Sprite;
-        debufficon_cdmg = Resources.Load<Sprite>("DebuffIcons/debufficon_cdmg") as Sprite;
-        debufficon_heal = Resources.Load<Sprite>("DebuffIcons/debufficon_heal") as Sprite;
-        debufficon_LVRestore = Resources.Load<Sprite>("DebuffIcons/debufficon_LVRestore") as Sprite;
-        debufficon_LVConsume = Resources.Load<Sprite>("DebuffIcons/debufficon_LVConsume") as Sprite;
-        debufficon_shadowcut = Resources.Load<Sprite>("DebuffIcons/debufficon_shadowcut") as Sprite;
-        debufficon_skillcharge = Resources.Load<Sprite>("DebuffIcons/debufficon_skillcharge") as Sprite;
-        debufficon_shadowcutresist = Resources.Load<Sprite>("DebuffIcons/debufficon_shadowcutresist") as Sprite;
+        debufficon_atk = Resources.Load<Sprite>("DebuffIcons/debufficon_atk");
+        debufficon_hp = Resources.Load<Sprite>("DebuffIcons/debufficon_hp");
+        debufficon_pdef = Resources.Load<Sprite>("DebuffIcons/debufficon_pdef");
+        debufficon_mdef = Resources.Load<Sprite>("DebuffIcons/debufficon_mdef");
+        debufficon_dmg = Resources.Load<Sprite>("DebuffIcons/debufficon_dmg");
+        debufficon_takedmg = Resources.Load<Sprite>("DebuffIcons/debufficon_takedmg");
+        debufficon_crate = Resources.Load<Sprite>("DebuffIcons/debufficon_crate");
+        debufficon_cdmg = Resources.Load<Sprite>("DebuffIcons/debufficon_cdmg");
+        debufficon_heal = Resources.Load<Sprite>("DebuffIcons/debufficon_heal");
+        debufficon_LVRestore = Resources.Load<Sprite>("DebuffIcons/debufficon_LVRestore");
+        debufficon_LVConsume = Resources.Load<Sprite>("DebuffIcons/debufficon_LVConsume");
+        debufficon_shadowcut = Resources.Load<Sprite>("DebuffIcons/debufficon_shadowcut");
+        debufficon_skillcharge = Resources.Load<Sprite>("DebuffIcons/debufficon_skillcharge");
+        debufficon_shadowcutresist = Resources.Load<Sprite>("DebuffIcons/debufficon_shadowcutresist");
     }
 
     /// <summary>

@@ -122,7 +122,7 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
 
         // Clamped at 0, so the shadow value never goes negative.
         MonsterHandler.currShadowValue =
-            MonsterHandler.currShadowValue - shadowCutVal < 0 ? (float)0 : MonsterHandler.currShadowValue - shadowCutVal;
+            MonsterHandler.currShadowValue - shadowCutVal < 0 ? 0 : MonsterHandler.currShadowValue - shadowCutVal;
         // While the engraver is engraving, the cut also deals five times its amount as direct
         // damage.
         if (MonsterHandler.currentMonster.GetType().ToString() == "ShadowStoneEngraver" && ShadowStoneEngraver.isInEngraveStatus == true)

@@ -456,7 +456,7 @@ public class PlayerInfoHandler : MonoBehaviour
         foreach (GameObject cornerInfoBox in cornerInfoBoxList)
         {
             // Shown as a percentage of buffed max HP with one decimal.
-            cornerInfoBox.transform.Find("Health/text").gameObject.GetComponent<TextMeshProUGUI>().text = string.Format("{0}%", ((float)currPlayerHp / (float)GetPlayerHp() * 100).ToString("F1"));
+            cornerInfoBox.transform.Find("Health/text").gameObject.GetComponent<TextMeshProUGUI>().text = string.Format("{0}%", ((float)currPlayerHp / GetPlayerHp() * 100).ToString("F1"));
             cornerInfoBox.transform.Find("LightValue/text").gameObject.GetComponent<TextMeshProUGUI>().text = string.Format("{0}%", (currLightValue / currMaxLightValue * 100).ToString("F1"));
             cornerInfoBox.transform.Find("InGameGold/text").gameObject.GetComponent<TextMeshProUGUI>().text = string.Format("{0}", inGameGold);
             cornerInfoBox.transform.Find("Exp/text").gameObject.GetComponent<TextMeshProUGUI>().text = string.Format("{0}%", (playerCurrentExp / (float)nextLevelExp * 100).ToString("F1"));
@@ -482,8 +482,7 @@ public class PlayerInfoHandler : MonoBehaviour
                 // 寻找与使用风格对应的节点
                 if (item.Name == "PhyPlayer" && playerStyle == "phy")
                 {
-                    XmlElement xe = (XmlElement)item;
-                    foreach (XmlNode i in xe)
+                    foreach (XmlNode i in item)
                     {
                         if (i.Name == "MaxLV")
                         {
@@ -648,8 +647,7 @@ public class PlayerInfoHandler : MonoBehaviour
                 // 寻找与使用风格对应的节点
                 if (item.Name == "PhyPlayer" && playerStyle == "phy")
                 {
-                    XmlElement xe = (XmlElement)item;
-                    foreach (XmlNode i in xe)
+                    foreach (XmlNode i in item)
                     {
                         if (i.Name == "Level")
                         {
