@@ -469,8 +469,7 @@ public class BuffManager {
 
         // Every enum value maps to a list. An unmapped value would make this null and the foreach
         // below would throw.
-        List<Buff> tempBuffList = null;
-        tempBuffList = GetTargetBuffList(enumBuffType);
+        List<Buff> tempBuffList = GetTargetBuffList(enumBuffType);
         //移除之前临时储存buff容器
         List<Buff> readyToDelete = new List<Buff>();
 
@@ -495,8 +494,7 @@ public class BuffManager {
     public void RemoveDebuffByDes(DebuffType enumDebuffType, string description) {
 
         // As with buffs, only the single debuff list for this type is searched.
-        List<Buff> tempDebuffList = null;
-        tempDebuffList = GetTargetDebuffList(enumDebuffType);
+        List<Buff> tempDebuffList = GetTargetDebuffList(enumDebuffType);
         //移除之前临时储存buff容器
         List<Buff> readyToDelete = new List<Buff>();
 
@@ -592,8 +590,7 @@ public class BuffManager {
     /// <param name="description">描述</param>
     /// <returns>判断结果</returns>
     public bool HasTargetBuff(BuffType enumBuffType, string description) {
-        List<Buff> tempBuffList = null;
-        tempBuffList = GetTargetBuffList(enumBuffType);
+        List<Buff> tempBuffList = GetTargetBuffList(enumBuffType);
 
         // An empty list returns false without entering the loop.
         if (tempBuffList.Count != 0) {
@@ -613,8 +610,7 @@ public class BuffManager {
     /// <param name="description">描述</param>
     /// <returns>判断结果</returns>
     public bool HasTargetDebuff(DebuffType enumDebuffType, string description) {
-        List<Buff> tempDebuffList = null;
-        tempDebuffList = GetTargetDebuffList(enumDebuffType);
+        List<Buff> tempDebuffList = GetTargetDebuffList(enumDebuffType);
 
         if (tempDebuffList.Count != 0) {
             foreach (Buff debuffItem in tempDebuffList) {

@@ -228,8 +228,7 @@ public class NextRound : MonoBehaviour
             for (int i = 1; i <= (int)PlayerInfoHandler.playerSBM.GetSuperBuff(SuperBuff.SuperBuffType.BKHealCharge).GetCoe2(); i++)
             {
                 // Picks one of skills 1 to 3, since the upper bound is exclusive.
-                int size = UnityEngine.Random.Range(1, 4);
-                switch (size)
+                switch (UnityEngine.Random.Range(1, 4))
                 {
                     case 1:
                         PlayerInfoHandler.ChargeSkill(1, 1);

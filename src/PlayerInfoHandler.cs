@@ -168,7 +168,6 @@ public class PlayerInfoHandler : MonoBehaviour
     /// </summary>
     public static void ChargeSkill(int skillNum, float value)
     {
-        float addValue = value;
         float addValueReq = 0f;
         switch (skillNum)
         {
@@ -190,15 +189,15 @@ public class PlayerInfoHandler : MonoBehaviour
                 }
                 // Example: value 4, 8 needs 10; 8 + 4 ≥ 10 moves to the next level with 2 left
                 // over.
-                if (currentSkill1ChargeVal + addValue >= addValueReq)
+                if (currentSkill1ChargeVal + value >= addValueReq)
                 {
                     currentSkill1ChargeLv++;
-                    currentSkill1ChargeVal = currentSkill1ChargeVal + addValue - addValueReq;
+                    currentSkill1ChargeVal = currentSkill1ChargeVal + value - addValueReq;
                     BattleHandler.console.Write("skill1充能等级提升");
                 }
                 else
                 {
-                    currentSkill1ChargeVal += addValue;
+                    currentSkill1ChargeVal += value;
                 }
                 break;
             case 2:
@@ -217,16 +216,16 @@ public class PlayerInfoHandler : MonoBehaviour
                         BattleHandler.console.Write("skill2已达到3级充能，无法继续充能");
                         return;
                 }
-                if (currentSkill2ChargeVal + addValue >= addValueReq)
+                if (currentSkill2ChargeVal + value >= addValueReq)
                 {
                     currentSkill2ChargeLv++;
-                    currentSkill2ChargeVal = currentSkill2ChargeVal + addValue - addValueReq;
+                    currentSkill2ChargeVal = currentSkill2ChargeVal + value - addValueReq;
                     BattleHandler.console.Write("skill2充能等级提升");
 
                 }
                 else
                 {
-                    currentSkill2ChargeVal += addValue;
+                    currentSkill2ChargeVal += value;
                 }
                 break;
             case 3:
@@ -245,15 +244,15 @@ public class PlayerInfoHandler : MonoBehaviour
                         BattleHandler.console.Write("skill3已达到3级充能，无法继续充能");
                         return;
                 }
-                if (currentSkill3ChargeVal + addValue >= addValueReq)
+                if (currentSkill3ChargeVal + value >= addValueReq)
                 {
                     currentSkill3ChargeLv++;
-                    currentSkill3ChargeVal = currentSkill3ChargeVal + addValue - addValueReq;
+                    currentSkill3ChargeVal = currentSkill3ChargeVal + value - addValueReq;
                     BattleHandler.console.Write("skill3充能等级提升");
                 }
                 else
                 {
-                    currentSkill3ChargeVal += addValue;
+                    currentSkill3ChargeVal += value;
                 }
                 break;
         }
@@ -347,22 +346,19 @@ public class PlayerInfoHandler : MonoBehaviour
     {
         // Diminishing defence: damage multiplier is 1 − d/(d+300), so a defence of 300 halves
         // damage and 0 leaves it whole.
-        float rate = 1f - pDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.pDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.pDef)) / (pDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.pDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.pDef)) + 300f);
-        return rate;
+        return 1f - pDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.pDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.pDef)) / (pDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.pDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.pDef)) + 300f);
     }
 
     public static float GetPlayerMdefRate()
     {
-        float rate = (1f - mDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.mDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.mDef)) / (mDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.mDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.mDef)) + 300f));
-        return rate;
+        return (1f - mDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.mDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.mDef)) / (mDef * (1 + playerBM.GetBuffSum(BuffManager.BuffType.mDef) - playerBM.GetDebuffSum(BuffManager.DebuffType.mDef)) + 300f));
     }
 
     public static float GetPlayerTakeDMGDownRate()
     {
         // Damage-reduction buffs lower and damage-taken debuffs raise the multiplier, starting
         // from 1.
-        float rate = 1f - playerBM.GetBuffSum(BuffManager.BuffType.takeDmgDown) + playerBM.GetDebuffSum(BuffManager.DebuffType.takeDmgUp);
-        return rate;
+        return 1f - playerBM.GetBuffSum(BuffManager.BuffType.takeDmgDown) + playerBM.GetDebuffSum(BuffManager.DebuffType.takeDmgUp);
     }
 
     /// <summary>

@@ -79,17 +79,16 @@ public class ShieldManager
     /// </summary>
     public int ConsumeShield(int dmg)
     {
-        int temp = dmg;
         for (int i = 0; i < shieldList.Count(); i++)
         {
-            if (shieldList[i].shieldValue >= temp)
+            if (shieldList[i].shieldValue >= dmg)
             {
-                shieldList[i].shieldValue = shieldList[i].shieldValue - temp;
-                temp = 0;
+                shieldList[i].shieldValue = shieldList[i].shieldValue - dmg;
+                dmg = 0;
             }
             else if (shieldList[i].shieldValue != 0)
             {
-                temp = temp - shieldList[i].shieldValue;
+                dmg = dmg - shieldList[i].shieldValue;
                 shieldList[i].shieldValue = 0;
 
                 //击破成功判定
@@ -110,7 +109,7 @@ public class ShieldManager
                 }
             }
         }
-        return temp;
+        return dmg;
     }
 
     //对不合理的护盾结束时间列表排序
