@@ -73,14 +73,14 @@ public class AmberShadowServer : Monster
 
                 // Assimilates 30% rounded up, e.g. 16 caged light gives 5, leaving 11 caged and
                 // raising atk by 5 and both defences by 15.
-                int useCage = Mathf.CeilToInt(cagedLight * 0.3f);
-                cagedLight -= useCage;
-                usedCagedLight += useCage;
-                BattleHandler.console.Write(@"安布尔侍影者同化了" + useCage.ToString() + @"点囚禁微光，属性永久提升了");
+                int assimilatedLight = Mathf.CeilToInt(cagedLight * 0.3f);
+                cagedLight -= assimilatedLight;
+                usedCagedLight += assimilatedLight;
+                BattleHandler.console.Write(@"安布尔侍影者同化了" + assimilatedLight.ToString() + @"点囚禁微光，属性永久提升了");
 
-                MonsterHandler.currentMonster.atk += useCage;
-                MonsterHandler.currentMonster.pDef += useCage * 3;
-                MonsterHandler.currentMonster.mDef += useCage * 3;
+                MonsterHandler.currentMonster.atk += assimilatedLight;
+                MonsterHandler.currentMonster.pDef += assimilatedLight * 3;
+                MonsterHandler.currentMonster.mDef += assimilatedLight * 3;
 
                 BattleHandler.SetMonsterStatusText(usedCagedLight);
 

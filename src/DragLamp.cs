@@ -109,7 +109,7 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
     private void ReduceShadowBar()
     {
         //layer:使用技能的加成  Skill:光环给予的,光灯使用技能无效(不用写了)。debuff使用技能的削减
-        float butSum = 1 + (PlayerInfoHandler.playerSBM.TryGetCoe1(SuperBuff.SuperBuffType.ShadowCutEffectUp) + PlayerInfoHandler.playerBM.GetBuffSum(BuffManager.BuffType.shadowCut) - PlayerInfoHandler.playerBM.GetDebuffSum(BuffManager.DebuffType.shadowCut));
+        float buffSum = 1 + (PlayerInfoHandler.playerSBM.TryGetCoe1(SuperBuff.SuperBuffType.ShadowCutEffectUp) + PlayerInfoHandler.playerBM.GetBuffSum(BuffManager.BuffType.shadowCut) - PlayerInfoHandler.playerBM.GetDebuffSum(BuffManager.DebuffType.shadowCut));
         // Monster factor = 1 - resist buffs + resist debuffs, so more resistance shrinks the cut.
         float dbuffSum = (1 - MonsterHandler.monsterBM.GetBuffSum(BuffManager.BuffType.shadowCutResist) + MonsterHandler.monsterBM.GetDebuffSum(BuffManager.DebuffType.shadowCutResist));
         //超级buff的效果
@@ -117,7 +117,7 @@ public class DragLamp : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
         {
             PlayerInfoHandler.playerSBM.GetSuperBuff(SuperBuff.SuperBuffType.ShadowCutEffectUp).Tell();
         }
-        float shadowCutVal = PlayerInfoHandler.currShadowCutSpeed * (butSum * dbuffSum);
+        float shadowCutVal = PlayerInfoHandler.currShadowCutSpeed * (buffSum * dbuffSum);
 
 
         // Clamped at 0, so the shadow value never goes negative.

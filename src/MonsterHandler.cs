@@ -70,7 +70,7 @@ public class MonsterHandler : MonoBehaviour
     private static Monster GetMonster(string roomName)
     {
         string type = "";
-        int num;
+        int index;
 
         // type stays empty for any map level other than 1, 2 or 3, and the room-type switch then
         // falls through to null.
@@ -89,10 +89,10 @@ public class MonsterHandler : MonoBehaviour
         switch (type)
         {
             case "NormalBattle":
-                // Unity's integer Random.Range excludes the upper bound, so num is always a valid
+                // Unity's integer Random.Range excludes the upper bound, so index is always a valid
                 // index into the array.
-                num = UnityEngine.Random.Range(0, BattleHandler.normalMonsters.Length);
-                switch (BattleHandler.normalMonsters[num])
+                index = UnityEngine.Random.Range(0, BattleHandler.normalMonsters.Length);
+                switch (BattleHandler.normalMonsters[index])
                 {
                     case "Spyer":
                         return new Spyer("Normal", "窥视者", PlayerInfoHandler.playerStageLevel, BattleHandler.playerCurrentMapLevel);
@@ -107,8 +107,8 @@ public class MonsterHandler : MonoBehaviour
                 }
                 break;
             case "AdvancedBattle":
-                num = UnityEngine.Random.Range(0, BattleHandler.advancedMonsters.Length);
-                switch (BattleHandler.advancedMonsters[num])
+                index = UnityEngine.Random.Range(0, BattleHandler.advancedMonsters.Length);
+                switch (BattleHandler.advancedMonsters[index])
                 {
                     case "NorthWellShield":
                         return new NorthWellShield("Advanced", "诺斯维尔盾卫", PlayerInfoHandler.playerStageLevel, BattleHandler.playerCurrentMapLevel);
@@ -119,8 +119,8 @@ public class MonsterHandler : MonoBehaviour
                 }
                 break;
             case "Boss":
-                num = UnityEngine.Random.Range(0, BattleHandler.bossMonsters.Length);
-                switch (BattleHandler.bossMonsters[num])
+                index = UnityEngine.Random.Range(0, BattleHandler.bossMonsters.Length);
+                switch (BattleHandler.bossMonsters[index])
                 {
                     case "OOCMagicBook":
                         // The boss is built with stage level 1 instead of the player's stage

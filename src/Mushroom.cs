@@ -45,11 +45,11 @@ public class Mushroom : Monster
 
     public static void AiBehaviour()
     {
-        float a = 0;
+        float rand = 0;
         if (MonsterHandler.currShadowLevel == 1)
         {
-            a = Random.Range(0f, 1f);
-            if (a <= MonsterHandler.currentMonster.scareProb)
+            rand = Random.Range(0f, 1f);
+            if (rand <= MonsterHandler.currentMonster.scareProb)
             {
                 BattleHandler.console.Write(MonsterHandler.currentMonster.name + "胆怯了");
                 return;
@@ -89,14 +89,14 @@ public class Mushroom : Monster
             }
             else
             {
-                a = Random.Range(0f, 1f);
+                rand = Random.Range(0f, 1f);
                 //技能1：随机丢5(-10)格孢子       
-                if (a <= 0.75f)
+                if (rand <= 0.75f)
                 {
                     // Integer Random.Range excludes the upper bound, so this yields 5 to 10.
-                    a = Random.Range(5, 11);
-                    fbNum += (int)a;                   
-                    BattleHandler.console.Write(MonsterHandler.currentMonster.name + "使用了技能1，附加了" + (int)a + "个腐败孢子");
+                    int sporeNum = Random.Range(5, 11);
+                    fbNum += sporeNum;                   
+                    BattleHandler.console.Write(MonsterHandler.currentMonster.name + "使用了技能1，附加了" + sporeNum + "个腐败孢子");
                     Sprite newSprite = Resources.Load("StatusIcon/Mushroom", typeof(Sprite)) as Sprite;
                     BattleHandler.SetPlayerStatus("腐败孢子计数", newSprite);
                     BattleHandler.SetPlayerStatusText(fbNum);
@@ -105,28 +105,28 @@ public class Mushroom : Monster
                 //技能2：debuff
                 else
                 {
-                    bool flag = false;
+                    bool hasEffect = false;
                     // The heal debuff is tagged "Mushroom" and is only added when none exists, so
                     // it never stacks.
                     if (!PlayerInfoHandler.playerBM.HasTargetDebuff(BuffManager.DebuffType.heal, "Mushroom"))
                     {
-                        flag = true;
+                        hasEffect = true;
                         PlayerInfoHandler.playerBM.AddDebuff(BuffManager.DebuffType.heal, 0.5f, 2, "Mushroom");
                         BattleHandler.console.Write(MonsterHandler.currentMonster.name + "使用了技能2，" + PlayerInfoHandler.playerName + "的治疗效率大幅下降了");
                     }
 
                     if (fbNum != 0)
                     {
-                        flag = true;
+                        hasEffect = true;
                         // Rounds up, so even 1 spore grows to 2; 7 spores become 11.
                         fbNum += Mathf.CeilToInt(fbNum * 0.5f);
                         BattleHandler.console.Write(PlayerInfoHandler.playerName + "身上的腐败孢子增生了");
                         BattleHandler.SetPlayerStatusText(fbNum);
                         Debug.Log("当前腐败孢子层数：" + fbNum);
                     }
-                    // The flag records whether either effect happened, so the "nothing happened"
+                    // hasEffect records whether either effect happened, so the "nothing happened"
                     // line shows only when both were skipped.
-                    if (!flag)
+                    if (!hasEffect)
                     {
                         BattleHandler.console.Write(MonsterHandler.currentMonster.name + "使用了技能2，然而似乎什么也没有发生...");
                     }

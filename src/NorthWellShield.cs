@@ -43,7 +43,7 @@ public class NorthWellShield : Monster
 
     public static void AiBehaviour()
     {
-        float a;
+        float rand;
         //第一回合开局释放“晦暗护盾”
         if (BattleHandler.roundCounter.GetRoundNum() == 1)
         {
@@ -59,7 +59,7 @@ public class NorthWellShield : Monster
             BattleHandler.SetMonsterStatus("晦暗护盾生效中", newSprite);            
             BattleHandler.SetMonsterStatusText("∞");
         }
-        else if(MonsterHandler.currShadowLevel == 1 && (a = UnityEngine.Random.Range(0f, 1f)) <= MonsterHandler.currentMonster.scareProb && !hasShield)
+        else if(MonsterHandler.currShadowLevel == 1 && (rand = UnityEngine.Random.Range(0f, 1f)) <= MonsterHandler.currentMonster.scareProb && !hasShield)
         {        
             BattleHandler.console.Write(MonsterHandler.currentMonster.name + "胆怯了");
         }
@@ -68,15 +68,15 @@ public class NorthWellShield : Monster
         {       
             if (MonsterHandler.willAttack())
             {
-                a = Random.Range(0f, 1f);
+                rand = Random.Range(0f, 1f);
                 //攻击1
-                if (a <= 0.5f)
+                if (rand <= 0.5f)
                 {
                     int damage = PlayerInfoHandler.GetPlayerReceiveDamage(MonsterHandler.GetMonsterAtk() * MonsterHandler.GetMonsterDMGUpRate(), "phy");
                     BattleHandler.console.Write("诺斯维尔盾卫使用了攻击1，造成了" + damage + "点物理伤害");
                     PlayerInfoHandler.DealDamageToPlayer(damage);
-                    a = Random.Range(0f, 1f);
-                    if (a <= 0.25f)
+                    rand = Random.Range(0f, 1f);
+                    if (rand <= 0.25f)
                     {
                         // The untagged 15% attack buff lasts 2 rounds, and repeated procs add
                         // separate buffs.
@@ -102,9 +102,9 @@ public class NorthWellShield : Monster
             }
             else
             {
-                a = Random.Range(0f, 1f);
+                rand = Random.Range(0f, 1f);
                 //技能1：展开晦暗护盾
-                if (a <= 0.6f && !isInWeakness && BattleHandler.roundCounter.GetRoundNum() > nextShieldRound)
+                if (rand <= 0.6f && !isInWeakness && BattleHandler.roundCounter.GetRoundNum() > nextShieldRound)
                 {
                     MonsterHandler.monsterSM.AddShield(MonsterHandler.GetMonsterHp() * 0.2f, 999,"NWS");
                     hasShield = true;

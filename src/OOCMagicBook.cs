@@ -41,7 +41,7 @@ public class OOCMagicBook : Monster
 
     public static void AiBehaviour()
     {
-        float a;
+        float rand;
         int damage;
         //进入诸法蓄能状态
         if (isInCharge)
@@ -102,11 +102,11 @@ public class OOCMagicBook : Monster
         }
 
 
-        a = 0f;
+        rand = 0f;
         if (MonsterHandler.currShadowLevel == 1)
         {
-            a = Random.Range(0f, 1f);
-            if (a <= MonsterHandler.currentMonster.scareProb)
+            rand = Random.Range(0f, 1f);
+            if (rand <= MonsterHandler.currentMonster.scareProb)
             {
                 BattleHandler.console.Write(MonsterHandler.currentMonster.name + "胆怯了");
                 return;
@@ -115,9 +115,9 @@ public class OOCMagicBook : Monster
         //攻击时
         if (MonsterHandler.willAttack() )
         {
-            a = Random.Range(0f, 1f);
+            rand = Random.Range(0f, 1f);
             //攻击1：大招
-            if (!isInCharge && a <= 0.4f)
+            if (!isInCharge && rand <= 0.4f)
             {
                 isInCharge = true;
                 // The blast fires three rounds after starting, since the check is strictly greater
@@ -145,8 +145,8 @@ public class OOCMagicBook : Monster
                     switch (currMagicStyle)
                     {
                         case 1:
-                            a = Random.Range(0f, 1f);
-                            if (a <= 0.5f)
+                            rand = Random.Range(0f, 1f);
+                            if (rand <= 0.5f)
                             {
                                 damage = PlayerInfoHandler.GetPlayerReceiveDamage(0.15f * MonsterHandler.GetMonsterAtk() * MonsterHandler.GetMonsterDMGUpRate(), "mag");
                                 PlayerInfoHandler.DealDamageToPlayer(damage);
@@ -162,10 +162,10 @@ public class OOCMagicBook : Monster
                         case 3:
                             if (MonsterHandler.monsterBM.HasTargetDesBuff("OOCMagicBook"))
                             {
-                                List<Buff> monsterDebuffs = MonsterHandler.monsterBM.GetAllBuffByDes("OOCMagicBook");
+                                List<Buff> monsterBuffs = MonsterHandler.monsterBM.GetAllBuffByDes("OOCMagicBook");
                                 // Picks one tagged buff at random per missile, so one buff can be
                                 // extended more than once in a volley.
-                                monsterDebuffs[Random.Range(0, monsterDebuffs.Count)].endRoundNum += 1;
+                                monsterBuffs[Random.Range(0, monsterBuffs.Count)].endRoundNum += 1;
                                 BattleHandler.console.Write("γ形态下的【法术群星】为失控的魔典延长了一个增益");
                             }
                             break;
@@ -177,8 +177,8 @@ public class OOCMagicBook : Monster
         //未攻击时
         else
         {
-            a = Random.Range(0f, 1f);
-            if (a <= 0.5f)
+            rand = Random.Range(0f, 1f);
+            if (rand <= 0.5f)
                 GoodSwitch();
             else
                 ReadBook();
@@ -246,16 +246,16 @@ public class OOCMagicBook : Monster
         }
         BattleHandler.console.Write("失控的魔典已失去来自【博览群籍】的增益");
         //诸法精通的延时
-        float offset = 0f;
+        float chargeValue = 0f;
         if (isInCharge)
         {
             isInCharge = false;
             BattleHandler.resetMonsterStatus1();
-            offset = 3f;
+            chargeValue = 3f;
         }
         else
         {
-            offset = 1.5f;
+            chargeValue = 1.5f;
         }
         //损失生命值的充能
         int count = (int)((MonsterHandler.GetMonsterHp() - MonsterHandler.currMonsterHp) / MonsterHandler.GetMonsterHp() / 0.025f);     
@@ -266,19 +266,19 @@ public class OOCMagicBook : Monster
             {
                 case 1:
                     if (PlayerInfoHandler.currentSkill1ChargeLv != 3)
-                        PlayerInfoHandler.ChargeSkill(1, offset);
+                        PlayerInfoHandler.ChargeSkill(1, chargeValue);
                     else
                         PlayerInfoHandler.currLightValue = PlayerInfoHandler.currLightValue + 3f >= PlayerInfoHandler.currMaxLightValue ? PlayerInfoHandler.currMaxLightValue : PlayerInfoHandler.currLightValue + 3f;                 
                     break;
                 case 2:
                     if (PlayerInfoHandler.currentSkill2ChargeLv != 3)
-                        PlayerInfoHandler.ChargeSkill(2, offset);
+                        PlayerInfoHandler.ChargeSkill(2, chargeValue);
                     else
                         PlayerInfoHandler.currLightValue = PlayerInfoHandler.currLightValue + 3f >= PlayerInfoHandler.currMaxLightValue ? PlayerInfoHandler.currMaxLightValue : PlayerInfoHandler.currLightValue + 3f;
                     break;
                 case 3:
                     if (PlayerInfoHandler.currentSkill3ChargeLv != 3)
-                        PlayerInfoHandler.ChargeSkill(3, offset);
+                        PlayerInfoHandler.ChargeSkill(3, chargeValue);
                     else
                         PlayerInfoHandler.currLightValue = PlayerInfoHandler.currLightValue + 3f >= PlayerInfoHandler.currMaxLightValue ? PlayerInfoHandler.currMaxLightValue : PlayerInfoHandler.currLightValue + 3f;
                     break;
@@ -310,13 +310,13 @@ public class OOCMagicBook : Monster
     /// </summary>
     private static void SwitchMagicStyle()
     {
-        int x;
+        int newStyle;
         //确保不会出现上次已经出现过的形态
         do
         {
-            x = Random.Range(1, 4);
-        } while (x == currMagicStyle);
-        currMagicStyle = x;
+            newStyle = Random.Range(1, 4);
+        } while (newStyle == currMagicStyle);
+        currMagicStyle = newStyle;
         switch (currMagicStyle)
         {
             case 1:

@@ -478,72 +478,72 @@ public class PlayerInfoHandler : MonoBehaviour
                 // 寻找与使用风格对应的节点
                 if (item.Name == "PhyPlayer" && playerStyle == "phy")
                 {
-                    foreach (XmlNode i in item)
+                    foreach (XmlNode node in item)
                     {
-                        if (i.Name == "MaxLV")
+                        if (node.Name == "MaxLV")
                         {
                             // Current max light starts equal to the default max.
-                            currMaxLightValue = defMaxLightValue = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            currMaxLightValue = defMaxLightValue = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "DefInitLV")
+                        else if (node.Name == "DefInitLV")
                         {
-                            defInitLightValue = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defInitLightValue = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "DefLVRestore")
+                        else if (node.Name == "DefLVRestore")
                         {
-                            defLVRestore = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defLVRestore = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "DefLVConsume")
+                        else if (node.Name == "DefLVConsume")
                         {
-                            defLVConsume = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defLVConsume = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "ReqLV3")
+                        else if (node.Name == "ReqLV3")
                         {
-                            currReqLV3 = reqLV3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            currReqLV3 = reqLV3 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "ReqLV2")
+                        else if (node.Name == "ReqLV2")
                         {
-                            currReqLV2 = reqLV2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            currReqLV2 = reqLV2 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "SkillChargeSpeed1")
+                        else if (node.Name == "SkillChargeSpeed1")
                         {
-                            defSkillChargeSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defSkillChargeSpeed1 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "SkillChargeSpeed2")
+                        else if (node.Name == "SkillChargeSpeed2")
                         {
-                            defSkillChargeSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defSkillChargeSpeed2 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "SkillChargeSpeed3")
+                        else if (node.Name == "SkillChargeSpeed3")
                         {
-                            defSkillChargeSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defSkillChargeSpeed3 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "ShadowCutSpeed1")
+                        else if (node.Name == "ShadowCutSpeed1")
                         {
-                            defShadowCutSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defShadowCutSpeed1 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "ShadowCutSpeed2")
+                        else if (node.Name == "ShadowCutSpeed2")
                         {
-                            defShadowCutSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defShadowCutSpeed2 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "ShadowCutSpeed3")
+                        else if (node.Name == "ShadowCutSpeed3")
                         {
-                            defShadowCutSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defShadowCutSpeed3 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "HealSpeed1")
+                        else if (node.Name == "HealSpeed1")
                         {
-                            defHealSpeed1 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defHealSpeed1 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "HealSpeed2")
+                        else if (node.Name == "HealSpeed2")
                         {
-                            defHealSpeed2 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defHealSpeed2 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "HealSpeed3")
+                        else if (node.Name == "HealSpeed3")
                         {
-                            defHealSpeed3 = float.Parse(i.InnerText, CultureInfo.InvariantCulture);
+                            defHealSpeed3 = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         }
-                        else if (i.Name == "Skill")
+                        else if (node.Name == "Skill")
                         {
-                            foreach (XmlNode skill in i)
+                            foreach (XmlNode skill in node)
                             {
                                 if (skill.Name == "Skill1")
                                 {
@@ -643,45 +643,45 @@ public class PlayerInfoHandler : MonoBehaviour
                 // 寻找与使用风格对应的节点
                 if (item.Name == "PhyPlayer" && playerStyle == "phy")
                 {
-                    foreach (XmlNode i in item)
+                    foreach (XmlNode node in item)
                     {
-                        if (i.Name == "Level")
+                        if (node.Name == "Level")
                         {
-                            foreach (XmlNode ii in i)
+                            foreach (XmlNode levelNode in node)
                             {
-                                if (ii.Name == "Lv" + level.ToString())
+                                if (levelNode.Name == "Lv" + level.ToString())
                                 {
-                                    foreach (XmlNode iii in ii)
+                                    foreach (XmlNode stat in levelNode)
                                     {
-                                        if (iii.Name == "Atk")
+                                        if (stat.Name == "Atk")
                                         {
-                                            atk = int.Parse(iii.InnerText);
+                                            atk = int.Parse(stat.InnerText);
                                         }
-                                        else if (iii.Name == "Hp")
+                                        else if (stat.Name == "Hp")
                                         {
                                             // Exp sets the threshold for the next level, which
                                             // AddExp relies on.
-                                            maxPlayerHp = int.Parse(iii.InnerText);
+                                            maxPlayerHp = int.Parse(stat.InnerText);
                                         }
-                                        else if (iii.Name == "Pdef")
+                                        else if (stat.Name == "Pdef")
                                         {
-                                            pDef = int.Parse(iii.InnerText);
+                                            pDef = int.Parse(stat.InnerText);
                                         }
-                                        else if (iii.Name == "Mdef")
+                                        else if (stat.Name == "Mdef")
                                         {
-                                            mDef = int.Parse(iii.InnerText);
+                                            mDef = int.Parse(stat.InnerText);
                                         }
-                                        else if (iii.Name == "CRate")
+                                        else if (stat.Name == "CRate")
                                         {
-                                            cRate = float.Parse(iii.InnerText, CultureInfo.InvariantCulture);
+                                            cRate = float.Parse(stat.InnerText, CultureInfo.InvariantCulture);
                                         }
-                                        else if (iii.Name == "CDmg")
+                                        else if (stat.Name == "CDmg")
                                         {
-                                            cDmg = float.Parse(iii.InnerText, CultureInfo.InvariantCulture);
+                                            cDmg = float.Parse(stat.InnerText, CultureInfo.InvariantCulture);
                                         }
-                                        else if (iii.Name == "Exp")
+                                        else if (stat.Name == "Exp")
                                         {
-                                            nextLevelExp = int.Parse(iii.InnerText);
+                                            nextLevelExp = int.Parse(stat.InnerText);
                                         }
                                     }
                                 }

@@ -77,22 +77,22 @@ public class PlayerSkills : MonoBehaviour
 
                 string critResult = "伤害";
                 float playerDamage = 0;
-                float temp = 0;
-                // Charge level picks the multiplier; any level outside 0-3 leaves temp at 0, so
+                float damageRate = 0;
+                // Charge level picks the multiplier; any level outside 0-3 leaves damageRate at 0, so
                 // the hit deals no damage.
                 switch (PlayerInfoHandler.currentSkill1ChargeLv)
                 {
                     case 0:
-                        temp = 1;
+                        damageRate = 1;
                         break;
                     case 1:
-                        temp = 1.2f;
+                        damageRate = 1.2f;
                         break;
                     case 2:
-                        temp = 1.28f;
+                        damageRate = 1.28f;
                         break;
                     case 3:
-                        temp = 1.4f;
+                        damageRate = 1.4f;
                         break;
                     default:
                         break;
@@ -100,7 +100,7 @@ public class PlayerSkills : MonoBehaviour
 
                 // Example: charge level 2, attack 50, damage-up rate 1.1 gives 1.28 * 50 * 1.1 =
                 // 70.4 before crit.
-                playerDamage = temp * PlayerInfoHandler.GetPlayerAtk() * PlayerInfoHandler.GetPlayerDMGUpRate();
+                playerDamage = damageRate * PlayerInfoHandler.GetPlayerAtk() * PlayerInfoHandler.GetPlayerDMGUpRate();
                 JudgeCritical(ref playerDamage, ref critResult);
 
                 //如若在辉光状态下使用技能1

@@ -112,21 +112,21 @@ public class ProvideSuperBuff : MonoBehaviour
         GameObject SuperBuffPreview = Resources.Load("Prefabs/SuperBuffPreview") as GameObject;
         foreach (SuperBuff sBuff in pickList)
         {
-            GameObject obj = Instantiate(SuperBuffPreview, superBuffListObj.transform);
+            GameObject preview = Instantiate(SuperBuffPreview, superBuffListObj.transform);
             // The object name is its list index; ClickSuperBuffPreview parses it back, so names
             // must match pickList order.
-            obj.name = pickList.IndexOf(sBuff).ToString();
+            preview.name = pickList.IndexOf(sBuff).ToString();
 
-            obj.transform.Find("NameAndLevel").gameObject.GetComponent<TextMeshProUGUI>().text = sBuff.GetName() + " - " + "Lv. " + sBuff.GetSuperBuffLevel();
+            preview.transform.Find("NameAndLevel").gameObject.GetComponent<TextMeshProUGUI>().text = sBuff.GetName() + " - " + "Lv. " + sBuff.GetSuperBuffLevel();
             if (PlayerInfoHandler.playerSBM.IsSuperBuffExist(sBuff.GetSuperBuffType()))
             {
-                obj.transform.Find("Tip").gameObject.GetComponent<TextMeshProUGUI>().text = "已拥有：" + "Lv. " + PlayerInfoHandler.playerSBM.GetSuperBuff(sBuff.GetSuperBuffType()).GetSuperBuffLevel();
+                preview.transform.Find("Tip").gameObject.GetComponent<TextMeshProUGUI>().text = "已拥有：" + "Lv. " + PlayerInfoHandler.playerSBM.GetSuperBuff(sBuff.GetSuperBuffType()).GetSuperBuffLevel();
             }
             else
             {
-                obj.transform.Find("Tip").gameObject.GetComponent<TextMeshProUGUI>().text = "";
+                preview.transform.Find("Tip").gameObject.GetComponent<TextMeshProUGUI>().text = "";
             }
-            obj.transform.Find("Description").gameObject.GetComponent<TextMeshProUGUI>().text = sBuff.printDescription();
+            preview.transform.Find("Description").gameObject.GetComponent<TextMeshProUGUI>().text = sBuff.printDescription();
 
         }
 
