@@ -200,7 +200,7 @@ public class BuffIcons : MonoBehaviour
                         playerBuffIconInstance.GetComponent<Image>().sprite = debufficon_dmg;
                         break;
                     // Taking more damage is harmful, so the increase gets the debuff sprite and
-                    // the decrease in 172 gets the buff sprite.
+                    // the decrease in case 11 gets the buff sprite.
                     case 10:
                         playerBuffIconInstance.name = "受到伤害上升";
                         playerBuffIconInstance.GetComponent<Image>().sprite = debufficon_takedmg;

@@ -18,7 +18,7 @@ public class LostChapter : Monster
         {
             //Modification of monster abilities in different map level.
             case 1:
-                Debug.Log("monster WhisperFog is in map level 1, no add buff");
+                Debug.Log("monster LostChapter is in map level 1, no add buff");
                 break;
             case 2:
                 break;

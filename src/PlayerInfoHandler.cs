@@ -659,8 +659,6 @@ public class PlayerInfoHandler : MonoBehaviour
                                         }
                                         else if (stat.Name == "Hp")
                                         {
-                                            // Exp sets the threshold for the next level, which
-                                            // AddExp relies on.
                                             maxPlayerHp = int.Parse(stat.InnerText);
                                         }
                                         else if (stat.Name == "Pdef")
@@ -681,6 +679,8 @@ public class PlayerInfoHandler : MonoBehaviour
                                         }
                                         else if (stat.Name == "Exp")
                                         {
+                                            // Exp sets the threshold for the next level, which
+                                            // AddExp relies on.
                                             nextLevelExp = int.Parse(stat.InnerText);
                                         }
                                     }

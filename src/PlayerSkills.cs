@@ -29,7 +29,8 @@ public class PlayerSkills : MonoBehaviour
     public static bool isInPhySkill2Status;
 
     /// <summary>
-    /// Set elsewhere when a stance is hit; the next Skill 1 crit consumes it in JudgeCritical.
+    /// Set by PlayerInfoHandler.DealDamageToPlayer when a stance is hit; the next Skill 1 crit
+    /// consumes it in JudgeCritical.
     /// </summary>
     public static bool isPhySkill2Success;
     public static float shieldCoe;

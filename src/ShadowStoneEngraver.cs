@@ -39,9 +39,8 @@ public class ShadowStoneEngraver: Monster
         isInEngraveStatus = false;
         Sprite icon = Resources.Load("StatusIcon/ShadowStone", typeof(Sprite)) as Sprite;
         BattleHandler.SetMonsterStatus("影之技能石-充能进度", icon);
-        // Integer division: a charge of 455 shows as "45.00%", so the fraction digits are always
-        // zero.
-        BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10).ToString("F2")));
+        // A charge of 455 shows as "45.50%".
+        BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10f).ToString("F2")));
     }
     /// <summary>
     /// Hides Monster.AiBehaviour with new, so it runs only when called through this type by name,
@@ -218,7 +217,7 @@ public class ShadowStoneEngraver: Monster
             // The skill runs before the charge resets, and surplus above 1000 is discarded.
             ShadowStoneSkill();
             shadowStoneChargeValue = 0;
-            BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10).ToString("F2")));
+            BattleHandler.SetMonsterStatusText(string.Format("{0}%", (shadowStoneChargeValue / 10f).ToString("F2")));
         }
         else
         {

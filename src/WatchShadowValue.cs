@@ -40,8 +40,8 @@ public class WatchShadowValue : MonoBehaviour
     /// </summary>
     public static void CalculateShadowLevel()
     {
-        // The maxShadowValue field is not shown, so this may be integer or float division.
-        // Example: 45 of 60 gives 0.75, displayed as "(75.00%)". A zero maximum divides by zero.
+        // Float division: 45 of 60 gives 0.75, displayed as "(75.00%)". A zero maximum gives
+        // Infinity or NaN.
         percent = (MonsterHandler.currShadowValue / MonsterHandler.currentMonster.maxShadowValue);
         textPercent.text = string.Format("({0}%)", (percent * 100).ToString("F2"));
         // The thresholds are fractions of the maximum (0 to 1), not percentages. Level 3 is
