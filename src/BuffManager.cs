@@ -802,25 +802,24 @@ public class BuffManager {
     /// </summary>
     /// <returns>Buff列表</returns>
     public List<List<Buff>> GetBuffList() {
-        // This local shadows the field of the same name. A fresh outer list is built on every
-        // call, but the inner lists are the live stored ones, so changing them changes this
-        // manager.
-        List<List<Buff>> allBuffList = new List<List<Buff>>();
-        allBuffList.Add(atkBuff);
-        allBuffList.Add(hpBuff);
-        allBuffList.Add(pDefBuff);
-        allBuffList.Add(mDefBuff);
-        allBuffList.Add(dmgBuff);
-        allBuffList.Add(takeDmgDown);
-        allBuffList.Add(cRateBuff);
-        allBuffList.Add(cDmgBuff);
-        allBuffList.Add(healBuff);
-        allBuffList.Add(lightValueRestoreBuff);
-        allBuffList.Add(lightValueConsumeBuff);
-        allBuffList.Add(shadowCutBuff);
-        allBuffList.Add(skillChargeBuff);
-        allBuffList.Add(shadowCutResistBuff);
-        return allBuffList;
+        // A fresh outer list is built on every call, but the inner lists are the live stored ones,
+        // so changing them changes this manager.
+        List<List<Buff>> buffLists = new List<List<Buff>>();
+        buffLists.Add(atkBuff);
+        buffLists.Add(hpBuff);
+        buffLists.Add(pDefBuff);
+        buffLists.Add(mDefBuff);
+        buffLists.Add(dmgBuff);
+        buffLists.Add(takeDmgDown);
+        buffLists.Add(cRateBuff);
+        buffLists.Add(cDmgBuff);
+        buffLists.Add(healBuff);
+        buffLists.Add(lightValueRestoreBuff);
+        buffLists.Add(lightValueConsumeBuff);
+        buffLists.Add(shadowCutBuff);
+        buffLists.Add(skillChargeBuff);
+        buffLists.Add(shadowCutResistBuff);
+        return buffLists;
     }
 
     /// <summary>
@@ -830,22 +829,22 @@ public class BuffManager {
     public List<List<Buff>> GetDebuffList() {
         // Same as GetBuffList: a new outer list wrapping the stored debuff lists. Order follows
         // the DebuffType enum.
-        List<List<Buff>> allBuffList = new List<List<Buff>>();
-        allBuffList.Add(atkDebuff);
-        allBuffList.Add(hpDebuff);
-        allBuffList.Add(pDefDebuff);
-        allBuffList.Add(mDefDebuff);
-        allBuffList.Add(dmgDebuff);
-        allBuffList.Add(takeDmgUp);
-        allBuffList.Add(cRateDebuff);
-        allBuffList.Add(cDmgDebuff);
-        allBuffList.Add(healDebuff);
-        allBuffList.Add(lightValueRestoreDebuff);
-        allBuffList.Add(lightValueConsumeDebuff);
-        allBuffList.Add(shadowCutDebuff);
-        allBuffList.Add(skillChargeDebuff);
-        allBuffList.Add(shadowCutResistDebuff);
-        return allBuffList;
+        List<List<Buff>> debuffLists = new List<List<Buff>>();
+        debuffLists.Add(atkDebuff);
+        debuffLists.Add(hpDebuff);
+        debuffLists.Add(pDefDebuff);
+        debuffLists.Add(mDefDebuff);
+        debuffLists.Add(dmgDebuff);
+        debuffLists.Add(takeDmgUp);
+        debuffLists.Add(cRateDebuff);
+        debuffLists.Add(cDmgDebuff);
+        debuffLists.Add(healDebuff);
+        debuffLists.Add(lightValueRestoreDebuff);
+        debuffLists.Add(lightValueConsumeDebuff);
+        debuffLists.Add(shadowCutDebuff);
+        debuffLists.Add(skillChargeDebuff);
+        debuffLists.Add(shadowCutResistDebuff);
+        return debuffLists;
     }
     public List<List<Buff>> GetAllBuffList() {
         // Returns the field itself, with buff and debuff lists interleaved in pairs. Changes made

@@ -9,11 +9,11 @@ using UnityEngine.UI;
 public class Console
 {
     private TextMeshProUGUI consoleText;
-    private Scrollbar s;
+    private Scrollbar scrollbar;
     public void ConsoleInit()
     {
         consoleText = GameObject.Find("Console").GetComponent<TextMeshProUGUI>();
-        s = GameObject.Find("Console Scrollbar").GetComponent<Scrollbar>();
+        scrollbar = GameObject.Find("Console Scrollbar").GetComponent<Scrollbar>();
         consoleText.text = "【战斗开始】";
     }
 
@@ -23,6 +23,6 @@ public class Console
         // BattleHandler.roundCounter.
         consoleText.text = consoleText.text + "\n" + $"【回合{BattleHandler.roundCounter.GetRoundNum()}】" + str;
         // A value below 0 pushes the scrollbar to its bottom end so the newest line stays in view.
-        s.value = -0.1f;
+        scrollbar.value = -0.1f;
     }
 }

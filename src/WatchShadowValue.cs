@@ -12,14 +12,14 @@ public class WatchShadowValue : MonoBehaviour
     public GameObject shadowBar;
     public GameObject shadowText;
     public GameObject shadowPercent;
-    static Slider s;
+    static Slider slider;
     static TextMeshProUGUI text;
     static TextMeshProUGUI textPercent;
     public static int lastShadowLevel;
     static float percent;
     void Start()
     {
-        s = shadowBar.GetComponent<Slider>();
+        slider = shadowBar.GetComponent<Slider>();
         text = shadowText.GetComponent<TextMeshProUGUI>();
         textPercent = shadowPercent.GetComponent<TextMeshProUGUI>();
     }
@@ -29,8 +29,8 @@ public class WatchShadowValue : MonoBehaviour
         // Before any monster is set, the slider is left as it was.
         if (MonsterHandler.currentMonster != null)
         {
-            s.maxValue = MonsterHandler.currentMonster.maxShadowValue;
-            s.value = MonsterHandler.currShadowValue;
+            slider.maxValue = MonsterHandler.currentMonster.maxShadowValue;
+            slider.value = MonsterHandler.currShadowValue;
             CalculateShadowLevel();
         }
     }
