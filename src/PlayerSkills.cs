@@ -79,8 +79,8 @@ public class PlayerSkills : MonoBehaviour
                 string critResult = "伤害";
                 float playerDamage = 0;
                 float damageRate = 0;
-                // Charge level picks the multiplier; any level outside 0-3 leaves damageRate at 0, so
-                // the hit deals no damage.
+                // Charge level picks the multiplier; any level outside 0-3 leaves damageRate at 0,
+                // so the hit deals no damage.
                 switch (PlayerInfoHandler.currentSkill1ChargeLv)
                 {
                     case 0:
